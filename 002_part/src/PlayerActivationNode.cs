@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own beyond the base class.
+/// </summary>
+public class PlayerActivationNode : ConstructNode
+{
+	
+}

@@ -1,0 +1,55 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Level intro: shown for showDuration seconds, then hides itself.
+/// </summary>
+public class UIGoalSummary : TweenVisibleContainer
+{
+    public UIZombieGoal[] goalImages;
+    public Image playerImage;
+    public Text playerName;
+    public Text levelInstructions;
+    public SoundCollection sounds;
+
+    public float showDuration = 2f;
+    protected System.Action _onFinish;
+
+
+    public override void Show(System.Action callback, float additionalDelay)
+    {
+        sounds.PlaySound("intro_begin");
+
+        base.Show(callback, additionalDelay);
+    }
+
+    protected override void OnTweenFinished()
+    {
+        base.OnTweenFinished();
+
+        // The end of the show tween starts the timed hide; the end of the hide tween clears the
+        // finish callback and deactivates the object.
+        if (_visible)
+            StartCoroutine(DelayedHide());
+        else
+        {
+            _onFinish = null;
+            gameObject.SetActive(false);
+        }
+    }
+
+    protected void Disable()
+    {
+        gameObject.SetActive(false);
+        visible = false;
+    }
+
+    protected IEnumerator DelayedHide()
+    {
+        yield return new WaitForSeconds(showDuration);
+        // _onFinish is never set here, so this hide gets no callback unless a subclass sets it.
+        Hide(_onFinish);
+    }
+}
