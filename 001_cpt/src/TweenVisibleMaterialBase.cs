@@ -1,5 +1,5 @@
 using UnityEngine;
-using GoKitLite;
+using static GoKitLite;
 
 /// <summary>
 /// Tweens one colour or float shader property on every entry in renderers. Each renderer is swapped

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GoKitLite;
+using static GoKitLite;
 
 [System.Serializable]
 public class TweenVisibleMaterialSettings

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GoKitLite;
+using static GoKitLite;
 
 /// <summary>
 /// Every call stops the previous tween first, then stores the new reference so the next call can

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Amazon;
 using Amazon.CognitoIdentity;
-using Amazon.S3;
 using System.Collections.Generic;
 
 /// <summary>

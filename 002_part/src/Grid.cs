@@ -535,7 +535,7 @@ public class Grid
             if (v < 0) continue;
             if (_gridSpaces[v] == GridSpaceOrientation.None)
                 continue;
-            GridUtils.FillLocalizedIndices(localizedIndices, _width, _height, v);
+            GridUtils.FillLocalizedIndices(localizedIndices, _width, _height, v, 2);
             _gridSpaces[v] = GridOrientationUtils.GetSpaceOrientation(localizedIndices, _gridSpaces, explicitValue);
         }
     }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GRTools.Zones;
 
 public class LevelArea
 {

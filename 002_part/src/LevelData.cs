@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GRTools.Zones;
 
 /// <summary>
 /// The settings assets are stored by name and loaded back by name. All other data goes through the

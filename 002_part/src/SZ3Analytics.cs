@@ -247,7 +247,7 @@ public class SZ3Analytics
         //Transfert values
         var flurryParameters = new Dictionary<string, string>(parameters.Count);
 
-        GRFlurryAndroid.LogEventWithParameters(zombiesKilledEvent, flurryParameters);
+        GRFlurryAndroid.LogEventWithParameters(zombiesKilledEvent, flurryParameters, false);
     }
 
     public static void GoldSpentEvent(int amountSpent, int totalAmount, int levelIndex, int livesRemaining, string path)

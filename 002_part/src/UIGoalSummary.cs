@@ -18,6 +18,23 @@ public class UIGoalSummary : TweenVisibleContainer
     protected System.Action _onFinish;
 
 
+    public void IntroduceLevel(IGoal[] goals, Character character, int levelIndex, System.Action callback)
+    {
+        for (int i = 0; i < goalImages.Length; i++)
+        {
+            goalImages[i].gameObject.SetActive(i < goals.Length);
+            if (i < goals.Length)
+                goalImages[i].SetGoal(goals[i], true);
+        }
+        playerImage.sprite = character.sprite;
+        playerName.text = character.displayName;
+        levelInstructions.text = goals.Length == 0 ? "Kill every zombie!" : levelIndex >= 0 ? "Level " + (levelIndex + 1) : "Daily Level";
+        // Called back when the timed hide ends.
+        _onFinish = callback;
+        gameObject.SetActive(true);
+        Show(null, 0f);
+    }
+
     public override void Show(System.Action callback, float additionalDelay)
     {
         sounds.PlaySound("intro_begin");
@@ -49,7 +66,7 @@ public class UIGoalSummary : TweenVisibleContainer
     protected IEnumerator DelayedHide()
     {
         yield return new WaitForSeconds(showDuration);
-        // _onFinish is never set here, so this hide gets no callback unless a subclass sets it.
+        // _onFinish is the callback IntroduceLevel was given.
         Hide(_onFinish);
     }
 }

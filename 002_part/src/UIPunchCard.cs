@@ -138,7 +138,7 @@ public class UIPunchCard : UIPopup
 		{
 			_card.ClaimCurrentReward();
 			// Saved right after the claim so the advanced progress persists.
-			StupidZombies3._TEMP_Progress.Save();
+			_TEMP_Progress.Save();
 		}
 
 		Refresh();

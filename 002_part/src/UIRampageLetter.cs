@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GoKitLiteEasing;
-using GameLib.Framework;
+using static GoKitLiteEasing;
 
 /// <summary>
 /// One letter of the rampage text; it flies in with random timing, shakes the screen on arrival and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameLib.GoKit;
 
 public class UIRewind : UIPopup
 {
@@ -21,7 +20,7 @@ public class UIRewind : UIPopup
 		Debug.Log("eldario: UIRewind  Show dsf232 ");
 		_onPurchase = purchaseCallback;
 		// Without rewind unlocked, _item stays null and the prompt is shown as free.
-		_item = !StupidZombies3._TEMP_Progress.progress.unlockedRewind ? null : item;
+		_item = !_TEMP_Progress.progress.unlockedRewind ? null : item;
 		if(_item != null)
 		{
 			// Only the paid path offers a close button; the free path does not.

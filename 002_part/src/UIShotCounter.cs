@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GoKitLiteEasing;
+using static GoKitLiteEasing;
 
 /// <summary>
 /// A row of bullet icons; the last live bullet is drawn at 1.4x scale to mark the next shot.

@@ -253,6 +253,23 @@ public class _TEMP_Hud : MonoBehaviour, IBackButtonListener {
 		});
 	}
 
+	public void CompleteGoals() {
+		SetGoalsComplete(true);
+	}
+	
+	public void RevertGoals() {
+		SetGoalsComplete(false);
+	}
+	
+	// A complete goal shows its checkmark in place of its count; a rampage shows it on every goal.
+	protected void SetGoalsComplete(bool all) {
+		for (int i = 0; i < _goals.Length && i < goals.goalImages.Length; i++) {
+			bool complete = all || _goals[i].complete;
+			goals.goalImages[i].goalText.color = new Color(1f, 1f, 1f, complete ? 0f : 1f);
+			goals.goalImages[i].checkMark.color = new Color(1f, 1f, 1f, complete ? 1f : 0f);
+		}
+	}
+
 	public void OnBackButtonClicked() {
 		ShowMenu();
 	}

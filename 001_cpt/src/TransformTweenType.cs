@@ -1,0 +1,6 @@
+public enum TransformTweenType
+{
+	POSITION,
+	ROTATION,
+	SCALE
+}

@@ -1,0 +1,1 @@
+public delegate void DLPromoCode_CallBack(string code);

@@ -1,0 +1,6 @@
+public enum FreebieType
+{
+	VIDEO,
+	FACEBOOK,
+	TWITTER
+}

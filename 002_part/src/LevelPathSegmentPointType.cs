@@ -1,0 +1,5 @@
+public enum LevelPathSegmentPointType
+{
+	LEVEL,
+	GATE
+}

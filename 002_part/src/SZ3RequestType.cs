@@ -1,0 +1,4 @@
+public enum SZ3RequestType
+{
+	NONE
+}
