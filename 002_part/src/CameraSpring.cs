@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CameraSpring : MonoBehaviour
 {
-	public float strength = 0.1f;
+	public float strength = 0.25f;
 	public float stiffness = 150f;
 	public float damping = 14f;
 
