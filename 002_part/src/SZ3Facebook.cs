@@ -20,8 +20,9 @@ public class SZ3Facebook
 
     #region Public Properties
     public static SZ3FacebookUser user;
-    public static List<SZ3FacebookUser> facebookFriends;
-    public static List<SZ3FacebookRequest> facebookRequests;
+    // Empty until Initialize: the lists are read by the UI and SZ3Dynamo even when nothing starts this layer.
+    public static List<SZ3FacebookUser> facebookFriends = new List<SZ3FacebookUser>(10);
+    public static List<SZ3FacebookRequest> facebookRequests = new List<SZ3FacebookRequest>(10);
 
     public static RemoteImageManager imageManager;
     #endregion

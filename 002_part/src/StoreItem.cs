@@ -46,6 +46,7 @@ public class StoreItem
 		purchased = true;
 
 		_file.SetBool(id + "_purchased", purchased);
+		_file.Save();
 
 		if (onPurchased != null)
 			onPurchased();
