@@ -53,7 +53,7 @@ namespace Tests
 
 		class CognitoState : GRCognito
 		{
-			public static void Forget() { available = false; }
+			public static void Forget() { available = false; _onRefreshCreds = _onRefreshCredsFailed = null; }
 		}
 
 		class AnalyticsState : SZ3Analytics

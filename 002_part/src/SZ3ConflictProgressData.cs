@@ -42,7 +42,7 @@ public class SZ3ConflictProgressData : SZ3ProgressData
             levels[i].score = _file.GetFloat(levelScoreKey + levels[i].levelId, 0);
         }
         
-        LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.levels;
+        LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.singleLevels;
         for (int i = 0; i < levels2.Length; i++)
         {
             if (levels2[i].levelId < 0)

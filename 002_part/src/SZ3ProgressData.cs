@@ -303,7 +303,7 @@ public class SZ3SavedProgressData : SZ3ProgressData
                 levels[i].score = file.GetFloat(levelScoreKey + levels[i].levelId, 0);
             }
 
-            LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.levels;
+            LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.singleLevels;
             for (int i = 0; i < levels2.Length; i++)
             {
                 if (levels2[i].levelId < 0)
@@ -335,7 +335,7 @@ public class SZ3SavedProgressData : SZ3ProgressData
                 file.SetFloat(levelScoreKey + levels[i].levelId, levels[i].score);
             }
 
-            LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.levels;
+            LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.singleLevels;
             for (int i = 0; i < levels2.Length; i++)
             {
                 if (levels2[i].levelId < 0)
