@@ -382,6 +382,14 @@ public class LevelManager : MonoBehaviour {
 		Explosion.onExplosion -= OnExplosion;
 	}
 
+	// The game scene's start: the scene's HUD, then the level the menu chose. A level that does not
+	// load leaves the manager and the HUD idle.
+	void Start() {
+		hud = FindObjectOfType<_TEMP_Hud>();
+		_TEMP_Progress.levelsDirectory.LoadLevel( this, LevelConfig.levelId );
+		hud.enabled = enabled = _initialized;
+	}
+
 	void Update() {
 		if( _currentTutorial != null && _currentTutorial.Update() )
 			_currentTutorial = null;
