@@ -12,8 +12,8 @@ public class LocalizedTextMesh : MonoBehaviour
 
 	public void LocalizeTextMesh(string keyValue) 
 	{
-		// Only null is rejected; an empty string is still passed to Language.Get.
-		if (keyValue == null)
+		// A missing or empty key is reported and the authored text is kept.
+		if (string.IsNullOrEmpty(keyValue))
 		{
 			Debug.LogError("Please set the KeyValue that should be used for this TextMesh (" + name + ")");
 			return;

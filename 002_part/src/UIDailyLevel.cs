@@ -32,13 +32,13 @@ public class UIDailyLevel : UIPopup
 	
 	private void Update()
 	{
-		timer.UpdateTime(DailyLevelManager.changeCountdown);
-
 		// Rebuilds the buttons whenever the daily levels are refreshed, for example when the
-		// countdown rolls over.
+		// countdown rolls over. Checked before reading the countdown, which re-picks on its own.
 		if(DailyLevelManager.RefreshDailyLevels()) {
 			Refresh();
 		}
+
+		timer.UpdateTime(DailyLevelManager.changeCountdown);
 	}
 
 	public void Show(Action onShown, Action onClosed, Action onPlayed, bool dimBackground=false)

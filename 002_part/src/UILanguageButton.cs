@@ -9,6 +9,8 @@ public class UILanguageButton : MonoBehaviour, IPointerClickHandler {
 	/// </summary>
 	public void OnPointerClick (PointerEventData eventData) {
 		Language.SwitchLanguage(languageCode);
+		// Saved now: the reloaded menu's UILanguageSelector restores the saved language in Awake.
+		PlayerPrefs.SetInt("selectedLanguage", (int)Language.CurrentLanguage());
 
 		Application.LoadLevel("menu");
 	}

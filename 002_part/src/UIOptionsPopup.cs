@@ -21,10 +21,11 @@ public class UIOptionsPopup : UIPopup
 
 		base.Show(callback, additionalDelay);
 		
-		// Runs after base.Show, so these children are found under the now-shown options popup.
-		GameObject.Find("title/options/email").active = false;
-		GameObject.Find("title/options/contact").active = false;
-		GameObject.Find("title/options/version").active = false;
+		// The popup is title/options. Its own children are looked up, so a later Show also finds
+		// them once hidden (GameObject.Find sees active objects only).
+		transform.Find("email").gameObject.active = false;
+		transform.Find("contact").gameObject.active = false;
+		transform.Find("version").gameObject.active = false;
 	}
 	
 	public override void Hide (System.Action callback, float additionalDelay)
