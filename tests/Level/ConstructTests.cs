@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Level
+{
+	public class ConstructTests : GameTest
+	{
+		// level_03 (see PlayLevelTests): zombies on the floor (y -16) at columns 6, 9, 14, 18, 25, 29
+		// (x = 2 * column - 32), the hero fires from (-30, -15).
+		// Up to the ceiling and down onto column 14 (x -4).
+		static readonly Vector3 OntoColumn14 = new Vector3(-18.3f, 16.5f, 0f);
+		// Up to the ceiling at x -20 and down onto the free floor cell at x -10.
+		static readonly Vector3 OntoX10 = new Vector3(-22f, 13f, 0f);
+
+		readonly List<string> _problems = new List<string>();
+		LevelManager _manager;
+
+		public ConstructTests()
+		{
+			PlayerLoop.logged += OnLogged;
+		}
+
+		public override void Dispose()
+		{
+			PlayerLoop.logged -= OnLogged;
+			base.Dispose();
+		}
+
+		void OnLogged(string kind, string text)
+		{
+			if (kind != "Log")
+				_problems.Add(text);
+		}
+
+		// Opens level_03 past its intro; the hero holds the given bullet, as a character made with it would.
+		void Open(string bullet)
+		{
+			_manager = GameScene.Open(3);
+			GameScene.Introduce();
+			_manager.character.bulletPrefab = (Resources.Load("Bullets/" + bullet) as GameObject).GetComponent<Bullet>();
+		}
+
+		// A construct standing in the level, made as LevelInfo.Load makes the objects of a level file.
+		static GameObject Place(string construct, Vector3 position)
+		{
+			SaveableObject prefab = (Resources.Load(LevelsDirectory.prefabsPath + construct) as GameObject).GetComponent<SaveableObject>();
+			SaveableObject obj = Object.Instantiate(prefab);
+			obj.transform.position = position;
+			obj.OnDeserialized(new[] { obj });
+			obj.OnPlay();
+			return obj.gameObject;
+		}
+
+		static Zombie ZombieAt(int column)
+		{
+			return Object.FindObjectsOfType<Zombie>().FirstOrDefault(z => z.point.x == column);
+		}
+
+		static int[] Standing()
+		{
+			return Object.FindObjectsOfType<Zombie>().Select(z => z.point.x).OrderBy(x => x).ToArray();
+		}
+
+		void AssertKilled(int count)
+		{
+			Assert.Empty(BulletBase.activeBullets);
+			Assert.Equal(count, _manager.zombieGoals[0].count);
+			Assert.Equal(count + "/5", GameScene.hud.goals.goalImages[0].goalText.text);
+			Assert.Empty(_problems);
+		}
+
+		[Fact]
+		public void AnExplosiveBulletKillsTheZombiesWithinItsRadiusAndNoneBeyond()
+		{
+			Open("Bullet_Explosive");
+
+			GameScene.Drag(1f, OntoColumn14);
+			PlayerLoop.RunSeconds(5f);
+
+			// It bursts (radius 12) on meeting the zombie at column 14 (x -4): x -14 and 4 are within
+			// reach, x -20, 18 and 26 beyond.
+			Assert.Equal(new[] { 6, 25, 29 }, Standing());
+			AssertKilled(3);
+		}
+
+		[Fact]
+		public void AFlameBulletSetsTheZombieItPassesBurningAndItBurnsToDeath()
+		{
+			Open("Bullet_Flame");
+			Zombie passed = ZombieAt(14);
+
+			GameScene.Drag(1f, OntoColumn14);
+			PlayerLoop.RunSeconds(1f);
+
+			// The flame the bullet carries lit the zombie it flew through, which fell burning.
+			Assert.True(passed.fire.fireNodes[0].lit);
+			Assert.False(passed.gameObject.activeSelf);
+			Assert.Equal(1, Flame.activeFlames);
+			Assert.Equal(new[] { 6, 9, 18, 25, 29 }, Standing());
+			PlayerLoop.RunSeconds(4f);
+
+			Assert.Equal(0, Flame.activeFlames);
+			AssertKilled(1);
+		}
+
+		[Fact]
+		public void ASpawnBulletSplitsOnItsFirstBounceIntoAFanAlongTheWallsNormal()
+		{
+			Open("Bullet_Spawn");
+
+			GameScene.Drag(1f, OntoColumn14);
+			for (int i = 0; i < 100 && BulletBase.activeBullets.Count < 3; i++)
+				PlayerLoop.Step();
+
+			// Three bullets 30 degrees apart, centred on straight down off the ceiling; the spawner is gone.
+			Bullet[] children = BulletBase.activeBullets.Cast<Bullet>().ToArray();
+			Assert.Equal(3, children.Length);
+			Assert.All(children, b => Assert.StartsWith("Bullet_01", b.name));
+			Assert.All(children, b => Assert.Equal(20f, b.position.y, 3));
+			Vector3[] expected = { new Vector3(-0.5f, -0.866f, 0f), Vector3.down, new Vector3(0.5f, -0.866f, 0f) };
+			for (int i = 0; i < 3; i++)
+				Assert.True(Vector3.Distance(expected[i], children[i].transform.right) < 0.01f, children[i].transform.right.ToString());
+			PlayerLoop.RunSeconds(5f);
+
+			// The right one glances off the pillar onto column 14.
+			Assert.Equal(new[] { 6, 9, 18, 25, 29 }, Standing());
+			AssertKilled(1);
+		}
+
+		[Fact]
+		public void AnExplosiveBarrelHitByAShotExplodesKillingTheZombiesNextToIt()
+		{
+			Open("Bullet_01");
+			GameObject barrel = Place("Barrel_Explosive", new Vector3(-10f, -16f, 0f));
+
+			GameScene.Drag(1f, OntoX10);
+			PlayerLoop.RunSeconds(5f);
+
+			// The shot stops in the barrel, which bursts (radius 7) and is gone: x -14 and -4 are
+			// within reach, x -20 and 4 beyond.
+			Assert.False(barrel.activeSelf);
+			Assert.Equal(2, _manager.shotsRemaining);
+			Assert.Equal(new[] { 6, 18, 25, 29 }, Standing());
+			AssertKilled(2);
+		}
+
+		[Fact]
+		public void ACrateLitByAFlameBulletBurstsIntoFlameThatBurnsTheZombieBesideIt()
+		{
+			Open("Bullet_Flame");
+			Place("Crate_Fire", new Vector3(-10f, -16f, 0f));
+
+			GameScene.Drag(1f, OntoX10);
+			PlayerLoop.RunSeconds(1.5f);
+
+			// The crate's fire (8 wide, 2 s) reaches x -14, not x -4 or -20, and that zombie burns too.
+			Assert.Equal(2, Flame.activeFlames);
+			Assert.Equal(new[] { 6, 14, 18, 25, 29 }, Standing());
+			PlayerLoop.RunSeconds(4f);
+
+			Assert.Equal(0, Flame.activeFlames);
+			AssertKilled(1);
+		}
+	}
+}
