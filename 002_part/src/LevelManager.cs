@@ -213,12 +213,12 @@ public class LevelManager : MonoBehaviour {
 		for( int i = 0; i < goals.Length; i++ )
 			totalNeeded += goals[i].amountNeeded;
 
-		// A threshold of 1.0 or more in the level data means "use the default": three stars then
+		// A threshold below 1.0 in the level data (unset) means "use the default": three stars then
 		// need 125% of the goal total, and two stars fall halfway between 100% and the three-star
 		// mark. Example: with both values unset and 40 needed, two stars need 45 and three stars
 		// need 50.
-		float threeStarPercent = ( _data.threeStarPercent < 1.0f ) ? _data.threeStarPercent : 1.25f;
-		float twoStarPercent = ( _data.twoStarPercent < 1.0f ) ? _data.twoStarPercent : Mathf.Lerp( 1.0f, threeStarPercent, .5f );
+		float threeStarPercent = ( _data.threeStarPercent >= 1.0f ) ? _data.threeStarPercent : 1.25f;
+		float twoStarPercent = ( _data.twoStarPercent >= 1.0f ) ? _data.twoStarPercent : Mathf.Lerp( 1.0f, threeStarPercent, .5f );
 															
 		hud.stars.Initialize( totalNeeded, Mathf.RoundToInt( twoStarPercent * totalNeeded ), Mathf.RoundToInt( threeStarPercent * totalNeeded ) );
 
@@ -1048,8 +1048,8 @@ public class LevelManager : MonoBehaviour {
 			stars++;
 			// This must match the thresholds passed to hud.stars in Initialize, or the in-game
 			// star bar and the final rating disagree.
-			float threeStarPercent = ( _data.threeStarPercent < 1.0f ) ? _data.threeStarPercent : 1.25f;
-			float twoStarPercent = ( _data.twoStarPercent < 1.0f ) ? _data.twoStarPercent : Mathf.Lerp( 1.0f, threeStarPercent, .5f );
+			float threeStarPercent = ( _data.threeStarPercent >= 1.0f ) ? _data.threeStarPercent : 1.25f;
+			float twoStarPercent = ( _data.twoStarPercent >= 1.0f ) ? _data.twoStarPercent : Mathf.Lerp( 1.0f, threeStarPercent, .5f );
 			
 			if( completion >= twoStarPercent )
 				stars++;
