@@ -182,7 +182,7 @@ public class LevelSpawns
 			System.Collections.Generic.List<GridPoint> previous = new System.Collections.Generic.List<GridPoint>(100);
 			for(int i = 0; i < _segments.Length; i++)
 				foreach(int j in _segments[i].indices)
-					previous.Add(GridUtils.IndexToPoint(_settings.width, _settings.height, j));
+					previous.Add(GridUtils.IndexToPoint(oldSettings.width, oldSettings.height, j));
 			
 			_segments = newSegments;
 			

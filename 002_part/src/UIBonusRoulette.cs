@@ -28,6 +28,9 @@ public class UIBonusRoulette : MonoBehaviour
 	public void Show()
 	{
 		gameObject.SetActive(true);
+		// The scene's items under itemParent, each as likely as the others.
+		_items = itemParent.GetComponentsInChildren<UIBonusItem>();
+		_total = _items.Length;
 		marker.gameObject.SetActive(false);
 		// Pauses the game while the roulette is up. The roll coroutine uses unscaled time so it
 		// still runs, and timeScale goes back to 1 when the roll ends.
@@ -55,7 +58,7 @@ public class UIBonusRoulette : MonoBehaviour
 		marker.gameObject.SetActive(true);
 		float t = 0;
 		float desired = Random.Range(0.0f, _total);
-		int desiredIndex = 0;
+		int desiredIndex = Mathf.Min((int)desired, _items.Length - 1);
 		float buffer = 0.025f;
 		int count = 0;
 		// Fifteen random hops. The pause before each hop grows by 0.025 s per step, so the first

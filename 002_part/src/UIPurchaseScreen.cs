@@ -39,7 +39,7 @@ public class UIPurchaseScreen : TweenVisible
 	{
 		Debug.Log("eldario: UIPurchaseScreen Purchase 3232");
 		// Checked again on purchase, since the state may have changed since Show.
-		if(!_powerup.canPurchase)
+		if(_powerup == null || !_powerup.canPurchase)
 			return;
 		_powerup.Purchase();
 		if(_onPurchase != null)

@@ -45,6 +45,14 @@ public class UIShotCounter : MonoBehaviour
 	public void SetShots(int shots)
 	{
 		_shotCount = shots;
+		// Bonus shots can go past the bullets made at the start; the missing ones are added.
+		while(_bullets.Count < shots)
+		{
+			Transform bullet = Object.Instantiate(bulletPrefab);
+			bullet.SetParent(transform, false);
+			bullet.localPosition = new Vector3(_bullets.Count * spacing, 0f, 0f);
+			_bullets.Add(bullet);
+		}
 		for(int i = 0; i < _bullets.Count; i++)
 		{
 			_bullets[i].gameObject.SetActive(i < _shotCount);

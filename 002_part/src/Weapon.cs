@@ -79,9 +79,9 @@ public class Weapon {
 	
 	public bool available {
 		get {
-			// With shots at 0 or -1 the count only keeps falling below zero and never equals 0, so
-			// the weapon never runs out.
-			return this._turnCooldown <= 0 && this._shotsRemaining != 0;
+			// With shots at 0 or -1 the weapon never runs out: a count from -1 only keeps falling
+			// below zero and never equals 0, and a count from 0 is let through by its setting.
+			return this._turnCooldown <= 0 && (this._shotsRemaining != 0 || this._settings.shots == 0);
 		}
 	}
 	
