@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,25 +13,7 @@ namespace Tests.Level
 		// Up to the ceiling at x -20 and down onto the free floor cell at x -10.
 		static readonly Vector3 OntoX10 = new Vector3(-22f, 13f, 0f);
 
-		readonly List<string> _problems = new List<string>();
 		LevelManager _manager;
-
-		public ConstructTests()
-		{
-			PlayerLoop.logged += OnLogged;
-		}
-
-		public override void Dispose()
-		{
-			PlayerLoop.logged -= OnLogged;
-			base.Dispose();
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			if (kind != "Log")
-				_problems.Add(text);
-		}
 
 		// Opens level_03 past its intro; the hero holds the given bullet, as a character made with it would.
 		void Open(string bullet)
@@ -68,7 +49,9 @@ namespace Tests.Level
 			Assert.Empty(BulletBase.activeBullets);
 			Assert.Equal(count, _manager.zombieGoals[0].count);
 			Assert.Equal(count + "/5", GameScene.hud.goals.goalImages[0].goalText.text);
-			Assert.Empty(_problems);
+			// No warning, error or exception was logged.
+			Assert.Empty(faults);
+			Assert.DoesNotContain(logs, l => l.StartsWith("Warning: "));
 		}
 
 		[Fact]

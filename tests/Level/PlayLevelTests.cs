@@ -15,28 +15,6 @@ namespace Tests.Level
 		// Along a line from the hero up to the ceiling (y 20) at x -17 and down onto column 14.
 		static readonly Vector3 OffTheCeiling = new Vector3(-18.3f, 16.5f, 0f);
 
-		readonly List<string> _problems = new List<string>();
-		readonly List<string> _warnings = new List<string>();
-
-		public PlayLevelTests()
-		{
-			PlayerLoop.logged += OnLogged;
-		}
-
-		public override void Dispose()
-		{
-			PlayerLoop.logged -= OnLogged;
-			base.Dispose();
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			if (kind == "Warning")
-				_warnings.Add(text);
-			else if (kind != "Log")
-				_problems.Add(text);
-		}
-
 		static Zombie ZombieAt(int column)
 		{
 			return Object.FindObjectsOfType<Zombie>().FirstOrDefault(z => z.point.x == column);
@@ -58,7 +36,7 @@ namespace Tests.Level
 			Assert.Equal(2, ShotsShown());
 			Assert.True(GameScene.hud.restartButton.gameObject.activeSelf);
 			Assert.False(GameScene.hud.rewindButton.gameObject.activeSelf);
-			Assert.Empty(_problems);
+			Assert.Empty(faults);
 		}
 
 		[Fact]
@@ -122,7 +100,7 @@ namespace Tests.Level
 			GameScene.Introduce();
 			Assert.True(GameScene.hud.topBar.visible);
 			Assert.False(GameScene.hud.goalSummary.gameObject.activeSelf);
-			Assert.Empty(_problems);
+			Assert.Empty(faults);
 		}
 
 		[Fact]
@@ -131,11 +109,11 @@ namespace Tests.Level
 			LevelManager m = GameScene.Open(999);
 			PlayerLoop.RunFrames(10);
 
-			Assert.Contains("Level id is does not exist!", _warnings);
+			Assert.Contains("Warning: Level id is does not exist!", logs);
 			Assert.Null(m.character);
 			Assert.Empty(Object.FindObjectsOfType<Zombie>());
 			Assert.Equal(_TEMP_Progress.energy.maxEnergy, _TEMP_Progress.energy.energy);
-			Assert.Empty(_problems);
+			Assert.Empty(faults);
 		}
 
 		[Fact]
@@ -165,7 +143,7 @@ namespace Tests.Level
 			Assert.NotSame(marked.highlightMaterial, marked.meshRenderer.sharedMaterial);
 			Assert.Empty(BulletBase.activeBullets);
 			Assert.Equal(3, m.shotsRemaining);
-			Assert.Empty(_problems);
+			Assert.Empty(faults);
 		}
 
 		[Fact]
@@ -187,7 +165,7 @@ namespace Tests.Level
 			Assert.Equal(1, m.zombieGoals[0].count);
 			Assert.Equal("1/5", GameScene.hud.goals.goalImages[0].goalText.text);
 			Assert.Equal(2, ShotsShown());
-			Assert.Empty(_problems);
+			Assert.Empty(faults);
 		}
 
 		[Fact]
@@ -203,7 +181,7 @@ namespace Tests.Level
 			Assert.Equal(3, m.shotsRemaining);
 			Assert.Equal(6, Object.FindObjectsOfType<Zombie>().Length);
 			Assert.Equal(3, ShotsShown());
-			Assert.Empty(_problems);
+			Assert.Empty(faults);
 		}
 	}
 }

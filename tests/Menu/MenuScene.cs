@@ -187,8 +187,8 @@ namespace Tests.Menu
 			return new LevelPathSegmentPoint(new Vector2(x, 0f), type);
 		}
 
-		// A panel that scales in and out over 0.25 s.
-		static T Tweened<T>(GameObject go, bool shown) where T : TweenVisible
+		// A panel that scales in and out over 0.25 s (the other areas' scenes use it too).
+		internal static T Tweened<T>(GameObject go, bool shown) where T : TweenVisible
 		{
 			go.AddComponent<TweenVisibleTransform>().settings = new TweenVisibleTransformSettings
 			{

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,11 +7,8 @@ namespace Tests.Menu
 {
 	public class MenuTests : GameTest
 	{
-		readonly List<string> _faults = new List<string>();
-
 		public MenuTests()
 		{
-			PlayerLoop.logged += OnLogged;
 			LevelConfig.levelId = -1;
 			LevelConfig.reload = false;
 			StartUp.Services();
@@ -20,15 +16,8 @@ namespace Tests.Menu
 
 		public override void Dispose()
 		{
-			PlayerLoop.logged -= OnLogged;
 			base.Dispose();
-			Assert.Empty(_faults);
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			if (kind == "Exception" || kind == "Error")
-				_faults.Add(text);
+			Assert.Empty(faults);
 		}
 
 		// The native ad SDK reporting that an ad's sound starts or ends.

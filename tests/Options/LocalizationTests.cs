@@ -63,8 +63,6 @@ namespace Tests.Options
 		[Fact]
 		public void AnEmptyKeyKeepsTheAuthoredTextAndIsReported()
 		{
-			var errors = new System.Collections.Generic.List<string>();
-			PlayerLoop.logged += (kind, text) => { if (kind == "Error") errors.Add(text); };
 			GameObject root = OptionsKit.Root("menu");
 			Text text = OptionsKit.Add<Text>(root, "label");
 			text.text = "Authored";
@@ -76,7 +74,7 @@ namespace Tests.Options
 			PlayerLoop.Step();
 
 			Assert.Equal(("Authored", "Authored 3D"), (text.text, mesh.text));
-			Assert.Single(errors, e => e.Contains("KeyValue") && e.Contains("mesh"));
+			Assert.Single(faults, e => e.Contains("KeyValue") && e.Contains("mesh"));
 		}
 	}
 }

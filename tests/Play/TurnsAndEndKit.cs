@@ -1,7 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Tests.Level;
+using Tests.Menu;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,27 +11,10 @@ namespace Tests.Play
 	// A test that fails on any exception or error the game logs, and keeps the ad bridge's calls.
 	public abstract class PlayTest : GameTest
 	{
-		protected readonly List<string> faults = new List<string>();
-		protected readonly List<string> logs = new List<string>();
-
-		protected PlayTest()
-		{
-			PlayerLoop.logged += OnLogged;
-		}
-
 		public override void Dispose()
 		{
-			PlayerLoop.logged -= OnLogged;
 			base.Dispose();
 			Assert.Empty(faults);
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			if (kind == "Exception" || kind == "Error")
-				faults.Add(text);
-			else
-				logs.Add(text);
 		}
 	}
 
@@ -96,7 +79,7 @@ namespace Tests.Play
 
 		static void Persistent()
 		{
-			UIPersistentElements p = Tests.Menu.MenuScene.Persistent();
+			UIPersistentElements p = MenuScene.Persistent();
 			// The loading screen also covers a quit made while the quit prompt paused the game.
 			p.loadingScreen.ignoreTimescale = true;
 			p.lootCrateButton = Child(p.gameObject, "LootCrateButton").AddComponent<UILootCrateButton>();
@@ -162,7 +145,7 @@ namespace Tests.Play
 
 			h.tutorialText = Child(root, "tutorialText").AddComponent<UITutorialText>();
 			h.tutorialText.instructionsText = Child(h.tutorialText.gameObject, "text").AddComponent<Text>();
-			h.tutorialText.tweens = new[] { new DelayedTween { tween = Scaled(Child(h.tutorialText.gameObject, "panel")) } };
+			h.tutorialText.tweens = new[] { new DelayedTween { tween = MenuScene.Tweened<TweenVisible>(Child(h.tutorialText.gameObject, "panel"), false) } };
 
 			UILastStand last = Child(root, "lastStand").AddComponent<UILastStand>();
 			last.lastText = Child(last.gameObject, "last").AddComponent<RectTransform>();
@@ -170,32 +153,18 @@ namespace Tests.Play
 			last.lastStartSettings = last.standStartSettings = Rect(new Vector2(-800f, 0f));
 			last.lastEndSettings = last.standEndSettings = Rect(new Vector2(800f, 0f));
 			last.lastEnterSettings = last.lastExitSettings = last.standEnterSettings = last.standExitSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f);
-			last.framing = Scaled(Child(last.gameObject, "framing"));
-			last.description = Scaled(Child(last.gameObject, "description"));
+			last.framing = MenuScene.Tweened<TweenVisible>(Child(last.gameObject, "framing"), false);
+			last.description = MenuScene.Tweened<TweenVisible>(Child(last.gameObject, "description"), false);
 			h.lastStand = last;
 
 			UIRampage rampage = Child(root, "rampage").AddComponent<UIRampage>();
 			rampage.animatorParent = Child(rampage.gameObject, "animator");
 			rampage.rampageAnimator = rampage.animatorParent.AddComponent<Animator>();
 			rampage.duration = 2f;
-			rampage.description = Scaled(Child(rampage.gameObject, "description"));
-			rampage.background = Scaled(Child(rampage.gameObject, "background"));
+			rampage.description = MenuScene.Tweened<TweenVisible>(Child(rampage.gameObject, "description"), false);
+			rampage.background = MenuScene.Tweened<TweenVisible>(Child(rampage.gameObject, "background"), false);
 			h.rampage = rampage;
 			root.SetActive(true);
-		}
-
-		// A panel that scales in and out over a quarter second.
-		static TweenVisible Scaled(GameObject go)
-		{
-			go.AddComponent<TweenVisibleTransform>().settings = new TweenVisibleTransformSettings
-			{
-				type = TransformTweenType.SCALE,
-				shownValue = Vector3.one,
-				hiddenValue = Vector3.zero,
-				showSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f),
-				hideSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f)
-			};
-			return go.AddComponent<TweenVisible>();
 		}
 
 		static GoKitLiteRectSettings Rect(Vector2 anchoredPosition)

@@ -73,7 +73,6 @@ namespace Tests.Progress
 		[Fact]
 		public void PopupRefill_FirstFree_ThenNineGold_WithoutGoldTheVideoAd_ButtonsHideWhenFull()
 		{
-			var log = ProgressKit.CaptureLog();
 			ProgressKit.Launch();
 			UIEnergyPopup popup = ProgressKit.EnergyPopup();
 			PlayerLoop.Step();
@@ -113,7 +112,7 @@ namespace Tests.Progress
 			popup.Purchase();
 			Assert.Equal(4, energy.energy);
 			Assert.Equal(8, _TEMP_Progress.progress.gold.amount);
-			Assert.Contains(log, l => l.Contains("showPosAds") && l.Contains("videomorechance"));
+			Assert.Contains(logs, l => l.Contains("showPosAds") && l.Contains("videomorechance"));
 			Assert.False(popup.visible);
 		}
 

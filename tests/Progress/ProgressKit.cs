@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -72,20 +71,6 @@ namespace Tests.Progress
 				r.Close();
 				File.WriteAllBytes(path, output.ToArray());
 			}
-		}
-
-		static List<string> s_log;
-
-		// The log from now on (one listener for all tests).
-		public static List<string> CaptureLog()
-		{
-			if (s_log == null)
-			{
-				s_log = new List<string>();
-				PlayerLoop.logged += (kind, text) => s_log.Add(text);
-			}
-			s_log.Clear();
-			return s_log;
 		}
 
 		static Text NewText(string name, Transform parent)

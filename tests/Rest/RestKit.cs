@@ -1,34 +1,20 @@
 using System;
-using System.Collections.Generic;
+using Tests.Menu;
 using UnityEngine;
 using Xunit;
 
 namespace Tests.Rest
 {
 	/// <summary>
-	/// Shared setup of the Rest tests: the messages logged while a test runs, and scene objects built
+	/// Shared setup of the Rest tests: what was logged while a test runs, and scene objects built
 	/// as a scene would hold them.
 	/// </summary>
 	public abstract class RestTest : GameTest
 	{
-		protected readonly List<string> logs = new List<string>();
-		protected readonly List<string> faults = new List<string>();
-
-		protected RestTest()
-		{
-			PlayerLoop.logged += OnLogged;
-		}
-
 		public override void Dispose()
 		{
-			PlayerLoop.logged -= OnLogged;
 			Time.timeScale = 1f;
 			base.Dispose();
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			(kind == "Exception" || kind == "Error" ? faults : logs).Add(text);
 		}
 
 		protected void NoFaults()
@@ -44,17 +30,7 @@ namespace Tests.Rest
 		// A panel that scales in and out over 0.25 s.
 		protected static T Tweened<T>(GameObject go, bool shown) where T : TweenVisible
 		{
-			go.AddComponent<TweenVisibleTransform>().settings = new TweenVisibleTransformSettings
-			{
-				type = TransformTweenType.SCALE,
-				shownValue = Vector3.one,
-				hiddenValue = Vector3.zero,
-				showSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f),
-				hideSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f)
-			};
-			T t = go.AddComponent<T>();
-			t.defaultShown = shown;
-			return t;
+			return MenuScene.Tweened<T>(go, shown);
 		}
 
 		protected static GameObject Child(Component parent, string name, params Type[] components)

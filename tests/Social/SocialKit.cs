@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Amazon.Lambda;
 using Amazon.MobileAnalytics.MobileAnalyticsManager;
 using Facebook.Unity;
+using Tests.Menu;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,11 +14,11 @@ namespace Tests.Social
 	// cleared; an exception or error logged by a callback fails it.
 	public abstract class SocialTest : GameTest
 	{
-		protected readonly List<string> log = new List<string>();
+		// The messages logged (errors and exceptions go to faults).
+		protected List<string> log { get { return logs; } }
 
 		protected SocialTest()
 		{
-			PlayerLoop.logged += OnLogged;
 			AccessToken.SetCurrentAccessTokenForTesting(null, null, DateTime.MinValue);
 			AmazonLambdaClient.RegisterHandler(SocialKit.Validate, null);
 			SZ3Facebook.facebookFriends.Clear();
@@ -28,17 +29,10 @@ namespace Tests.Social
 
 		public override void Dispose()
 		{
-			PlayerLoop.logged -= OnLogged;
 			AccessToken.SetCurrentAccessTokenForTesting(null, null, DateTime.MinValue);
 			base.Dispose();
-			Assert.DoesNotContain(log, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
+			Assert.Empty(faults);
 		}
-
-		void OnLogged(string kind, string text)
-		{
-			log.Add(kind == "Log" ? text : kind + ": " + text);
-		}
-
 	}
 
 	static class SocialKit
@@ -94,15 +88,7 @@ namespace Tests.Social
 		{
 			var go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
-			go.AddComponent<TweenVisibleTransform>().settings = new TweenVisibleTransformSettings
-			{
-				type = TransformTweenType.SCALE,
-				shownValue = Vector3.one,
-				hiddenValue = Vector3.zero,
-				showSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f),
-				hideSettings = Tests.Cpt.TweenVisibleTests.Timing(0.25f)
-			};
-			return go.AddComponent<T>();
+			return MenuScene.Tweened<T>(go, false);
 		}
 
 		public static UIFacebookUser FacebookUser(GameObject parent, string name)

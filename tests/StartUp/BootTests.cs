@@ -10,25 +10,6 @@ namespace Tests.Boot
 	// The namespace is not Tests.StartUp: Tests.StartUp is the start-up helper class.
 	public class BootTests : GameTest
 	{
-		readonly List<string> _faults = new List<string>();
-
-		public BootTests()
-		{
-			PlayerLoop.logged += OnLogged;
-		}
-
-		public override void Dispose()
-		{
-			PlayerLoop.logged -= OnLogged;
-			base.Dispose();
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			if (kind == "Exception" || kind == "Error")
-				_faults.Add(text);
-		}
-
 		// The boot scene: the persistent UI root with its top bar and displays, then the Initializer.
 		static UIPersistentElements BootScene()
 		{
@@ -87,7 +68,7 @@ namespace Tests.Boot
 			Assert.Equal("50", elements.goldDisplay.currencyCount.text);
 			Assert.Equal("5", elements.energyDisplay.energyDisplay.text);
 			Assert.Equal(Language.Get("FULL"), elements.energyDisplay.rechargeTime.time.text);
-			Assert.Empty(_faults);
+			Assert.Empty(faults);
 		}
 
 		[Fact]
@@ -119,7 +100,7 @@ namespace Tests.Boot
 			Assert.False(_TEMP_Progress.firstLaunch);
 			Assert.Equal(4, _TEMP_Progress.energy.energy);
 			Assert.Equal(50, _TEMP_Progress.progress.gold.amount);
-			Assert.Empty(_faults);
+			Assert.Empty(faults);
 		}
 
 		[Fact]

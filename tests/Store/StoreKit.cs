@@ -13,25 +13,19 @@ namespace Tests.Store
 	// Each test starts the services; an exception logged by a callback fails it, as does one thrown.
 	public abstract class StoreTest : GameTest
 	{
-		protected readonly List<string> log = new List<string>();
+		// The messages logged (errors and exceptions go to faults).
+		protected List<string> log { get { return logs; } }
 
 		protected StoreTest()
 		{
-			PlayerLoop.logged += OnLogged;
 			StoreKit.Launch();
 		}
 
 		public override void Dispose()
 		{
-			PlayerLoop.logged -= OnLogged;
 			base.Dispose();
 			StoreKit.ClearVendors();
-			Assert.DoesNotContain(log, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
-		}
-
-		void OnLogged(string kind, string text)
-		{
-			log.Add(kind == "Log" ? text : kind + ": " + text);
+			Assert.Empty(faults);
 		}
 
 		protected static Currency gold { get { return _TEMP_Progress.progress.gold; } }
