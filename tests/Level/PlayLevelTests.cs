@@ -57,9 +57,9 @@ namespace Tests.Level
 					Assert.True(d.spawnManager.zombieGoals.All(g => g.settings && g.settings.zombie), info.name);
 					Assert.True(d.spawnManager.zombieSpawns.All(s => s.collection && s.weights && s.spawns.spawnCount > 0), info.name);
 					Assert.Equal(d.spawnManager.settings.areas, d.path.collections);
-					// Several areas in level_02 and the last gate level; a single screen (one area, no
-					// goals) in the rest but level_03, one area with goals.
-					Assert.Equal(info.levelId == 2 || info.levelId == 203, d.spawnManager.settings.areas > 1);
+					// Several areas in level_02, level_04, level_05 and the last gate level; a single screen
+					// (one area, no goals) in the rest but level_03, one area with goals.
+					Assert.Equal(info.levelId == 2 || info.levelId == 4 || info.levelId == 5 || info.levelId == 203, d.spawnManager.settings.areas > 1);
 					Assert.Equal(info.levelId == 3, d.overrideSingleScreenSettings);
 
 					int constructs = reader.ReadByte();

@@ -62,7 +62,7 @@ namespace Tests.Rest
 			dir.Load(new ObfuscatedFile("editor_directory"), true);
 			Assert.Equal(2f, dir.version);
 			Assert.Equal("Default", dir.levelGroup);
-			Assert.Equal(new[] { 1, 2, 3, 101, 102, 103, 104, 201, 202, 203 }, dir.organizedLevels.Keys.OrderBy(k => k).ToArray());
+			Assert.Equal(new[] { 1, 2, 3, 4, 5, 101, 102, 103, 104, 201, 202, 203 }, dir.organizedLevels.Keys.OrderBy(k => k).ToArray());
 			Assert.Equal(1, dir.organizedLevels[2].index);
 			Assert.Equal(-1, dir.organizedLevels[102].index);
 			Assert.Equal("gate_01_1", dir.organizedGates[2].level1.name);

@@ -77,9 +77,9 @@ namespace Tests.Boot
 			StartUp.Services();
 
 			LevelsDirectory directory = _TEMP_Progress.levelsDirectory;
-			Assert.Equal(new[] { "level_01", "level_02", "level_03" }, directory.levels.Select(l => l.name));
-			Assert.Equal(new[] { 1, 2, 3, 101, 102, 103, 104, 201, 202, 203 }, directory.organizedLevels.Keys.OrderBy(k => k));
-			Assert.Equal(new[] { 0, 1, 2 }, directory.levels.Select(l => l.index));
+			Assert.Equal(new[] { "level_01", "level_02", "level_03", "level_04", "level_05" }, directory.levels.Select(l => l.name));
+			Assert.Equal(new[] { 1, 2, 3, 4, 5, 101, 102, 103, 104, 201, 202, 203 }, directory.organizedLevels.Keys.OrderBy(k => k));
+			Assert.Equal(new[] { 0, 1, 2, 3, 4 }, directory.levels.Select(l => l.index));
 			Assert.Equal(-1, directory.organizedLevels[101].index);
 			Assert.Equal("gate_01_0", directory.organizedGates[2].level0.name);
 			Assert.Equal("Theme_01", directory.levels[0].themeMenuSettings.name);
