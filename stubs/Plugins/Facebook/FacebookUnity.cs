@@ -53,8 +53,6 @@ namespace Facebook.Unity
 		// No Facebook app is configured here.
 		public static string AppId { get { return string.Empty; } }
 
-		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.ExpirationTime > DateTime.UtcNow; } }
-
 		FB()
 		{
 		}

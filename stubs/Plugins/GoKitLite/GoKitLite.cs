@@ -206,11 +206,6 @@ public class GoKitLite : MonoBehaviour
 			_tween = tween;
 		}
 
-		public bool active
-		{
-			get { return _tween != null && !_tween.done; }
-		}
-
 		public void stop(bool bringToCompletion)
 		{
 			if (_tween != null)

@@ -5,15 +5,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
-	}
-
 	public enum SendMessageOptions
 	{
 		RequireReceiver = 0,
@@ -34,11 +25,6 @@ namespace UnityEngine
 		public static bool isPlaying
 		{
 			get { return true; }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.Android; }
 		}
 
 		public static int targetFrameRate { get; set; } = -1;

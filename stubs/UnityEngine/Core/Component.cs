@@ -20,17 +20,6 @@ namespace UnityEngine
 			get { return _go._transform; }
 		}
 
-		public string tag
-		{
-			get { return _go.tag; }
-			set { _go.tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return _go.CompareTag(tag);
-		}
-
 		// Called once, right before Awake would be, when the object first becomes active in the scene
 		// (engine components use it for playOnAwake and the like).
 		internal virtual void OnEngineAwake()
@@ -40,11 +29,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return _go.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return _go.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -62,24 +46,9 @@ namespace UnityEngine
 			return _go.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return _go.GetComponentInParent<T>();
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			_go.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			_go.SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			_go.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 
@@ -129,53 +98,9 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine._owner == this)
-			{
-				routine._done = true;
-			}
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in PlayerLoop.s_coroutines)
-			{
-				if (co._owner == this && co._routine == routine)
-				{
-					co._done = true;
-				}
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			PlayerLoop.StopCoroutines(this);
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			PlayerLoop.s_invokes.Add(new PlayerLoop.Invoker { owner = this, method = methodName, at = Time.s_time + time, rate = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			PlayerLoop.s_invokes.Add(new PlayerLoop.Invoker { owner = this, method = methodName, at = Time.s_time + time, rate = repeatRate });
-		}
-
-		public void CancelInvoke()
-		{
-			PlayerLoop.s_invokes.RemoveAll(i => i.owner == this);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			PlayerLoop.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return PlayerLoop.s_invokes.Exists(i => (object)i.owner == this && i.method == methodName);
 		}
 	}
 }

@@ -36,11 +36,6 @@ namespace UnityEngine
 		{
 			get { return done; }
 		}
-
-		public float progress
-		{
-			get { return done ? 1f : 0f; }
-		}
 	}
 
 	// Yielded as a nested IEnumerator: waits a frame at a time while keepWaiting.
@@ -68,7 +63,6 @@ namespace UnityEngine
 		internal enum Wait { Frame, Seconds, Fixed, EndOfFrame }
 
 		internal readonly MonoBehaviour _owner;
-		internal readonly IEnumerator _routine;
 		readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal bool _done;
 		Wait _wait;
@@ -79,7 +73,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			_owner = owner;
-			_routine = routine;
 			_stack.Push(routine);
 		}
 

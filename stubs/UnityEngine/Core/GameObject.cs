@@ -138,12 +138,9 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
 				{
-					if (t != null && GetComponent(t) == null)
-					{
-						AddComponent(t);
-					}
+					AddComponent(req.m_Type0);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -219,22 +216,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = _transform; t != null; t = t._parent)
-			{
-				if (t._go.activeInHierarchy)
-				{
-					Component c = t._go.GetComponent(typeof(T));
-					if (c != null)
-					{
-						return (T)(object)c;
-					}
-				}
-			}
-			return default(T);
-		}
-
 		void Collect<T>(Type type, List<T> list, bool children, bool includeInactive)
 		{
 			foreach (Component c in _components)
@@ -289,19 +270,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool found = false;
-			foreach (GameObject go in PlayerLoop.ActiveTree(this))
-			{
-				found |= ScriptMethods.Send(go, methodName, parameter);
-			}
-			if (!found && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop (engine not available here): the scene, life-cycle calls, coroutines, Invoke, frames.
+// Stand-in for Unity's player loop (engine not available here): the scene, life-cycle calls, coroutines, frames.
 // PlayerLoop is the host/test API: Step, RunFrames, RunSeconds, Pause, Focus, Quit, Reset, sceneLoaded, logged.
 using System;
 using System.Collections;
@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		internal static readonly List<Invoker> s_invokes = new List<Invoker>();
 		internal static readonly List<KeyValuePair<Object, double>> s_destroyQueue = new List<KeyValuePair<Object, double>>();
 		static readonly HashSet<Object> s_dying = new HashSet<Object>();
 		internal static int s_fixedSteps;
@@ -28,15 +27,7 @@ namespace UnityEngine
 		internal static event Action frameEndHooks;
 		internal static event Action resetHooks;
 
-		internal sealed class Invoker
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public double at;
-			public float rate;
-		}
-
-		// One frame of 1/60 s: Start, FixedUpdate steps, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy, LoadLevel.
+		// One frame of 1/60 s: Start, FixedUpdate steps, Update, coroutines, LateUpdate, end of frame, Destroy, LoadLevel.
 		public static void Step()
 		{
 			Time.BeginFrame();
@@ -60,7 +51,6 @@ namespace UnityEngine
 			RunStarts();
 			Call(m => m.update);
 			Pump(Coroutine.Wait.Frame);
-			RunInvokes();
 			Call(m => m.lateUpdate);
 			Hook(frameEndHooks);
 			s_frameEnds++;
@@ -125,7 +115,6 @@ namespace UnityEngine
 			s_objects.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			s_destroyQueue.Clear();
 			s_dying.Clear();
 			s_fixedSteps = 0;
@@ -220,29 +209,6 @@ namespace UnityEngine
 				else if (co.Ready(phase))
 				{
 					co.Advance();
-				}
-			}
-		}
-
-		static void RunInvokes()
-		{
-			foreach (Invoker inv in s_invokes.ToArray())
-			{
-				if (!s_invokes.Contains(inv) || Time.s_time + 1e-6 < inv.at)
-				{
-					continue;
-				}
-				if (inv.rate > 0f && !inv.owner._destroyed)
-				{
-					inv.at += inv.rate;
-				}
-				else
-				{
-					s_invokes.Remove(inv);
-				}
-				if (!inv.owner._destroyed && !ScriptMethods.Send(inv.owner, inv.method, null))
-				{
-					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 				}
 			}
 		}

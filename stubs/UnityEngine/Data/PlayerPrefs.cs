@@ -58,12 +58,6 @@ namespace UnityEngine
 			return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object v;
-			return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			object v;
@@ -71,11 +65,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value)
-		{
-			Set(key, value);
-		}
-
-		public static void SetFloat(string key, float value)
 		{
 			Set(key, value);
 		}
@@ -88,18 +77,6 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			return values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			values.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			values.Clear();
-			Save();
 		}
 
 		// Every change is written at once; Save writes again.

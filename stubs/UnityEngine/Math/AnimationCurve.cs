@@ -52,9 +52,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length { get { return m_Keys.Length; } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		public WrapMode preWrapMode { get { return m_PreInfinity; } set { m_PreInfinity = value; } }
 		public WrapMode postWrapMode { get { return m_PostInfinity; } set { m_PostInfinity = value; } }
 
@@ -62,11 +59,6 @@ namespace UnityEngine
 		{
 			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 
 		// Index of the new key, or -1 when a key already sits at that time.

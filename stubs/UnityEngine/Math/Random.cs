@@ -22,8 +22,6 @@ namespace UnityEngine
 			s3 = s2 * 1812433253u + 1u;
 		}
 
-		public static int seed { get { return s_Seed; } set { InitState(value); } }
-
 		static uint Next()
 		{
 			uint t = s0 ^ (s0 << 11);
@@ -57,18 +55,6 @@ namespace UnityEngine
 				float a = Range(0f, Mathf.PI * 2f);
 				float r = Mathf.Sqrt(1f - z * z);
 				return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)Math.Cbrt(value); } }
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float a = Range(0f, Mathf.PI * 2f);
-				float r = Mathf.Sqrt(value);
-				return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
 			}
 		}
 	}

@@ -12,9 +12,7 @@ namespace UnityEngine
 		[SerializeField] bool m_DetectCollisions = true;
 		[NonSerialized] Vector3 m_Velocity;
 		[NonSerialized] Vector3 m_AngularVelocity;
-		[NonSerialized] bool m_Sleeping;
 
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public bool detectCollisions { get { return m_DetectCollisions; } set { m_DetectCollisions = value; } }
@@ -29,13 +27,11 @@ namespace UnityEngine
 
 		public void Sleep()
 		{
-			m_Sleeping = true;
 			m_Velocity = Vector3.zero;
 			m_AngularVelocity = Vector3.zero;
 		}
 
-		public void WakeUp() { m_Sleeping = false; }
-		public bool IsSleeping() { return m_Sleeping; }
+		public void WakeUp() { }
 
 		// A force changes the stored velocity by one fixed step's worth, as Unity's modes do.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -51,7 +47,6 @@ namespace UnityEngine
 				case ForceMode.Impulse: m_Velocity += force / m; break;
 				default: m_Velocity += force; break;
 			}
-			m_Sleeping = false;
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)

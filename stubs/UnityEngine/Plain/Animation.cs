@@ -33,13 +33,6 @@ namespace UnityEngine
 		Additive = 1
 	}
 
-	public enum AnimationPlayMode
-	{
-		Stop = 0,
-		Queue = 1,
-		Mix = 2
-	}
-
 	public class Motion : Object
 	{
 	}
@@ -97,11 +90,6 @@ namespace UnityEngine
 		public override int GetHashCode()
 		{
 			return base.GetHashCode();
-		}
-
-		public static implicit operator bool(TrackedReference exists)
-		{
-			return !ReferenceEquals(exists, null);
 		}
 	}
 
@@ -170,12 +158,6 @@ namespace UnityEngine
 		{
 			get { _owner.Advance(); return _enabled; }
 			set { _owner.Advance(); _enabled = value; }
-		}
-
-		public WrapMode wrapMode
-		{
-			get { return _wrapMode; }
-			set { _owner.Advance(); _wrapMode = value; }
 		}
 
 		public int layer

@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine's Animator (engine not available here): the current state and its time, no posing.
+// Stand-in for UnityEngine's Animator (engine not available here): the current state, no posing.
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
@@ -16,16 +15,10 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal int _hash;
-		internal float _normalizedTime;
 
 		public bool IsName(string name)
 		{
 			return _hash != 0 && Animator.StringToHash(name) == _hash;
-		}
-
-		public int shortNameHash
-		{
-			get { return _hash; }
 		}
 
 		// There is no controller data: every state lasts 1 s.
@@ -33,19 +26,11 @@ namespace UnityEngine
 		{
 			get { return 1f; }
 		}
-
-		public float normalizedTime
-		{
-			get { return _normalizedTime; }
-		}
 	}
 
 	public class Animator : Behaviour
 	{
 		[NonSerialized] int _state;
-		[NonSerialized] float _startTime;
-		[NonSerialized] float _startNormalized;
-		[NonSerialized] readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
 		// Unity's hash of a state or parameter name (CRC-32 of its UTF-8 bytes).
 		public static int StringToHash(string name)
@@ -67,21 +52,14 @@ namespace UnityEngine
 			Play(StringToHash(stateName), layer, normalizedTime);
 		}
 
-		// Without a time the state restarts unless it is already the current one.
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
-			if (float.IsNegativeInfinity(normalizedTime) && stateNameHash == _state)
-			{
-				return;
-			}
 			_state = stateNameHash;
-			_startTime = Time.time;
-			_startNormalized = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { _hash = _state, _normalizedTime = _startNormalized + (Time.time - _startTime) };
+			return new AnimatorStateInfo { _hash = _state };
 		}
 
 		public void StopPlayback()
@@ -90,13 +68,6 @@ namespace UnityEngine
 
 		public void SetFloat(string name, float value)
 		{
-			_floats[name] = value;
-		}
-
-		public float GetFloat(string name)
-		{
-			float value;
-			return _floats.TryGetValue(name, out value) ? value : 0f;
 		}
 
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)

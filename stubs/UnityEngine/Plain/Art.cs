@@ -88,12 +88,6 @@ namespace UnityEngine
 			_matrices = new Dictionary<string, Matrix4x4>(source._matrices);
 		}
 
-		public Shader shader
-		{
-			get { return m_Shader; }
-			set { m_Shader = value; }
-		}
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }

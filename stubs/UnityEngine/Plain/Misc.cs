@@ -91,11 +91,6 @@ namespace UnityEngine
 			_className = className;
 		}
 
-		public void Call(string methodName, params object[] args)
-		{
-			Debug.Log("AndroidJavaObject " + _className + "." + methodName + "(" + string.Join(", ", args ?? new object[0]) + ")");
-		}
-
 		public void CallStatic(string methodName, params object[] args)
 		{
 			Debug.Log("AndroidJavaClass " + _className + "." + methodName + "(" + string.Join(", ", args ?? new object[0]) + ")");
@@ -136,11 +131,6 @@ namespace UnityEngine
 		public byte[] bytes
 		{
 			get { return new byte[0]; }
-		}
-
-		public string text
-		{
-			get { return ""; }
 		}
 	}
 }

@@ -31,17 +31,6 @@ namespace UnityEngine.EventSystems
 			get { return m_CurrentSelected; }
 		}
 
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			m_CurrentSelected = selected;
-		}
-
-		// Nothing is drawn, so no pointer is ever over a UI object.
-		public bool IsPointerOverGameObject()
-		{
-			return false;
-		}
-
 		public bool IsPointerOverGameObject(int pointerId)
 		{
 			return false;
@@ -89,9 +78,6 @@ namespace UnityEngine.EventSystems
 		}
 
 		public GameObject pointerPress { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public Vector2 delta { get; set; }
 		public InputButton button { get; set; }
 	}
 

@@ -23,20 +23,10 @@ namespace UnityEngine.Events
 			calls.Add(call);
 		}
 
-		protected void RemoveCall(Delegate call)
-		{
-			calls.Remove(call);
-		}
-
 		// A copy, so a listener may add or remove listeners while the event runs.
 		protected Delegate[] Calls()
 		{
 			return calls.ToArray();
-		}
-
-		public void RemoveAllListeners()
-		{
-			calls.Clear();
 		}
 	}
 
@@ -46,11 +36,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			RemoveCall(call);
 		}
 
 		public void Invoke()
@@ -68,11 +53,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			RemoveCall(call);
 		}
 
 		public void Invoke(T0 arg0)

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		[SerializeField] float m_Alpha = 1f;
 		[SerializeField] bool m_Interactable = true;
-		[SerializeField] bool m_BlocksRaycasts = true;
 
 		public float alpha
 		{
@@ -24,12 +23,6 @@ namespace UnityEngine
 		{
 			get { return m_Interactable; }
 			set { m_Interactable = value; }
-		}
-
-		public bool blocksRaycasts
-		{
-			get { return m_BlocksRaycasts; }
-			set { m_BlocksRaycasts = value; }
 		}
 	}
 }

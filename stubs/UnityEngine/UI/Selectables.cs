@@ -217,11 +217,6 @@ namespace UnityEngine.UI
 		{
 			return m_Toggles.Exists(t => t.isOn);
 		}
-
-		public IEnumerable<Toggle> ActiveToggles()
-		{
-			return m_Toggles.FindAll(t => t.isOn);
-		}
 	}
 
 	public class InputField : Selectable
@@ -261,22 +256,10 @@ namespace UnityEngine.UI
 			set { m_Vertical = value; }
 		}
 
-		public Vector2 normalizedPosition
-		{
-			get { return m_NormalizedPosition; }
-			set { m_NormalizedPosition = value; }
-		}
-
 		public float horizontalNormalizedPosition
 		{
 			get { return m_NormalizedPosition.x; }
 			set { m_NormalizedPosition.x = value; }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return m_NormalizedPosition.y; }
-			set { m_NormalizedPosition.y = value; }
 		}
 	}
 }
