@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts a shown number toward its target over a fixed time, never by less than a minimum step.
+/// Counts a shown number toward its target: each frame by the share deltaTime / duration of the
+/// gap, never by less than a minimum step.
 /// </summary>
 public class Counter
 {

@@ -23,12 +23,6 @@ public class GRList<T>
 				throw new ArgumentOutOfRangeException("i");
 			return _items[i];
 		}
-		set
-		{
-			if (i < 0 || i >= Count)
-				throw new ArgumentOutOfRangeException("i");
-			_items[i] = value;
-		}
 	}
 
 	public void Add(T item)

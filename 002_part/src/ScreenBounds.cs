@@ -14,7 +14,6 @@ public class ScreenBounds
 
 	protected LevelBaseSettings _settings;
 	protected BoxCollider[] _colliders;
-	protected bool _collidersActive = true;
 
 	public ScreenBounds(LevelBaseSettings s, int layer)
 	{
@@ -32,10 +31,8 @@ public class ScreenBounds
 
 	public bool collidersActive
 	{
-		get { return _collidersActive; }
 		set
 		{
-			_collidersActive = value;
 			for (int i = 0; i < _colliders.Length; i++)
 			{
 				if (_colliders[i] != null)

@@ -8,7 +8,7 @@ public class VectorUtils
 	/// </summary>
 	public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 	{
-		return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+		return Vector3.LerpUnclamped(a, b, t);
 	}
 
 	/// <summary>

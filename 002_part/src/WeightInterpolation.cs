@@ -1,9 +1,7 @@
 /// <summary>
-/// How the world progress shapes a Weight: flat, linear or squared.
+/// How the world progress shapes a Weight; only flat is used.
 /// </summary>
 public enum WeightInterpolation
 {
-	CONSTANT,
-	LINEAR,
-	QUADRATIC
+	CONSTANT
 }
