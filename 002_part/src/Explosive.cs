@@ -16,7 +16,7 @@ public class Explosive : MonoBehaviour
         _remainingHits = hits;
     }
 
-    public void Hit(Vector3 hitPos)
+    public void Hit(BulletHitInfo info)
     {
         // When no more hitpoints, explode and hit everything in the area
         if(_remainingHits <= 0)
@@ -60,7 +60,7 @@ public class Explosive : MonoBehaviour
             return;
         }
 
-        Push(hitPos);
+        Push(info.point);
     }
 
     public IEnumerator DoHit()

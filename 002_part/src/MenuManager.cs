@@ -618,6 +618,12 @@ public class Menu : MonoBehaviour, IBackButtonListener
 		UIPersistentElements.instance.gateInfo.Show(gate, currentGateLevel, OnPlayClicked, null, null, true);
 	}
 	
+	public void ShowDailyLevels()
+	{
+		Debug.Log("eldario: Menu  ShowDailyLevels");
+		UIPersistentElements.instance.dailyLevel.Show(null, null, OnPlayClicked, true);
+	}
+	
 	public void UnlockAllLevels()
 	{
 		_TEMP_Progress.progress.UnlockAll();

@@ -6,9 +6,10 @@ public class UIURLButton : MonoBehaviour, IPointerClickHandler {
   public string url;
 
   /// <summary>
-  /// Logs the click only; the url field is not read here.
+  /// Logs the click and opens url.
   /// </summary>
   public void OnPointerClick(PointerEventData e) {
     Debug.Log("yyxx: UIURLButton  OnPointerClick dsf232 ");
+    Application.OpenURL(url);
   }
 }

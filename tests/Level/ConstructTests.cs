@@ -130,6 +130,41 @@ namespace Tests.Level
 		}
 
 		[Fact]
+		public void AnExplosiveIsPushedAwayFromTheSideAShotHitsAndBlowsUpOnceItsHitsAreUsedUp()
+		{
+			Open("Bullet_01");
+			// An explosive above the floor at x -17, between columns 6 (x -20) and 9 (x -14), as a
+			// prefab would hold it: a collider on the bullets' activation layer, a body, one hit before
+			// it blows, a flash.
+			GameObject go = new GameObject("Explosive");
+			go.SetActive(false);
+			go.layer = 10;
+			go.transform.position = new Vector3(-17f, -11f, 0f);
+			go.AddComponent<BoxCollider>().size = new Vector3(1.6f, 1.6f, 1f);
+			go.AddComponent<Rigidbody>();
+			Explosive explosive = go.AddComponent<Explosive>();
+			explosive.hits = 1;
+			explosive.moveDistance = 1;
+			explosive.flash = new GameObject("Flash");
+			explosive.flash.transform.SetParent(go.transform, false);
+			explosive.flash.SetActive(false);
+			go.SetActive(true);
+
+			// The shot from the left goes through it and on: it slides one unit to the right.
+			GameScene.Drag(1f, go.transform.position);
+			PlayerLoop.RunSeconds(5f);
+			Assert.Equal(new Vector3(-16f, -11f, 0f), go.transform.position);
+			Assert.Equal(new[] { 6, 9, 14, 18, 25, 29 }, Standing());
+
+			// The next hit blows it: the zombie at x -14 is within its area (3), the one at x -20 not.
+			GameScene.Drag(1f, go.transform.position);
+			PlayerLoop.RunSeconds(5f);
+			Assert.True(go == null);
+			Assert.Equal(new[] { 6, 14, 18, 25, 29 }, Standing());
+			AssertKilled(1);
+		}
+
+		[Fact]
 		public void ACrateLitByAFlameBulletBurstsIntoFlameThatBurnsTheZombieBesideIt()
 		{
 			Open("Bullet_Flame");

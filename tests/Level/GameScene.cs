@@ -23,7 +23,14 @@ namespace Tests.Level
 		{
 			StartUp.Services();
 			LevelConfig.levelId = levelId;
+			return Load();
+		}
 
+		/// <summary>
+		/// Builds the scene for LevelConfig.levelId, as loading "game" does, and runs its first frame.
+		/// </summary>
+		public static LevelManager Load()
+		{
 			GameObject cam = new GameObject("Main Camera");
 			cam.SetActive(false);
 			cam.tag = "MainCamera";

@@ -15,6 +15,7 @@ namespace Tests.Menu
 
 		public global::Menu menu;
 		public Button title;
+		public Button daily;
 		public UILevelLayout layout;
 		public RectTransform content;
 		public UISwapImage mapImage;
@@ -100,6 +101,8 @@ namespace Tests.Menu
 			s.title = titleGo.AddComponent<Button>();
 			s.title.onClick.AddListener(menu.OnHideTitleScreenClicked);
 			menu.playButton = Child(titleGo, "Play");
+			s.daily = Child(root, "DailyLevels", typeof(Image)).AddComponent<Button>();
+			s.daily.onClick.AddListener(menu.ShowDailyLevels);
 
 			GameObject mapGo = Child(root, "Map", typeof(RectTransform));
 			mapGo.GetComponent<RectTransform>().sizeDelta = new Vector2(1000f, 600f);

@@ -75,6 +75,28 @@ namespace Tests.Menu
 		}
 
 		[Fact]
+		public void ADailyLevelPickedFromTheMenuLoadsWithoutSpendingALife()
+		{
+			Tests.Options.DailyLevelTests.Start();
+			MenuScene s = MenuScene.Load();
+			UIDailyLevel daily = UIPersistentElements.instance.dailyLevel = Tests.Options.DailyLevelTests.Popup();
+			daily.transform.SetParent(UIPersistentElements.instance.transform, false);
+			int lives = _TEMP_Progress.energy.energy;
+
+			MenuScene.Tap(s.daily);
+			PlayerLoop.RunSeconds(0.3f);
+			Assert.True(daily.visible && daily.backgroundDim.visible);
+			MenuScene.Tap(daily.levelButtons[1]);
+			PlayerLoop.RunSeconds(0.3f);
+			Assert.Equal(("game", DailyLevelManager.dailyLevels[1].levelId), (Application.loadedLevelName, LevelConfig.levelId));
+
+			Tests.Level.GameScene.Load();
+			Assert.True(Object.FindObjectsOfType<Zombie>().Length > 0);
+			Assert.False(daily.gameObject.activeSelf);
+			Assert.Equal(lives, _TEMP_Progress.energy.energy);
+		}
+
+		[Fact]
 		public void TheTitleTapOnTheFirstLaunchPlaysTheFirstLevel()
 		{
 			MenuScene s = MenuScene.Load();

@@ -13,7 +13,7 @@ namespace Tests.Options
 
 		// DailyLevelManager opens its save file once per process: point it at this test's data folder
 		// as the game's start would, then pick.
-		static void Start()
+		internal static void Start()
 		{
 			typeof(DailyLevelManager).GetField("_saveFile", Static).SetValue(null, new ObfuscatedFile(DailyLevelManager.fileName));
 			DailyLevelManager.RefreshDailyLevels(true);
@@ -32,8 +32,9 @@ namespace Tests.Options
 			return Enumerable.Range(0, 3).Select(i => file.GetInt(DailyLevelManager.dailyLevelPrefixKey + i, -1)).ToArray();
 		}
 
-		// The daily level popup: three level buttons (weapon and three stars each), the friends' star list, the timer.
-		static UIDailyLevel Popup()
+		// The daily level popup: three level buttons (weapon and three stars each, a tap plays it), the friends'
+		// star list, the timer.
+		internal static UIDailyLevel Popup()
 		{
 			GameObject root = OptionsKit.Root("DailyLevel");
 			UIDailyLevel popup = root.AddComponent<UIDailyLevel>();
@@ -43,6 +44,8 @@ namespace Tests.Options
 				UIDailyLevelButton b = popup.levelButtons[i] = OptionsKit.Add<UIDailyLevelButton>(root, "Level" + i);
 				b.weapon = OptionsKit.Add<Image>(b.gameObject, "Weapon");
 				b.stars = new[] { 0, 1, 2 }.Select(s => OptionsKit.Add<RectTransform>(b.gameObject, "Star" + s).gameObject).ToArray();
+				int level = i;
+				b.gameObject.AddComponent<Button>().onClick.AddListener(() => popup.OnLevelButtonClicked(level));
 			}
 			popup.backgroundDim = OptionsKit.Add<TweenVisible>(root, "Dim");
 			popup.inviteButton = OptionsKit.Add<RectTransform>(root, "Invite").gameObject;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -141,14 +142,12 @@ namespace Tests.Rest
 		}
 
 		[Fact]
-		public void TheVersionUrlAndQuitButtonsDoWhatTheirCodeSays()
+		public void TheVersionAndQuitButtonsDoWhatTheirCodeSays()
 		{
 			StartUp.Services();
 			Language.SwitchLanguage(LanguageCode.English);
 			UIVersionButton version = new GameObject("Version").AddComponent<UIVersionButton>();
 			version.versionText = Add<Text>(version, "Text");
-			UIURLButton url = new GameObject("Url").AddComponent<UIURLButton>();
-			url.url = "https://example.com/privacy";
 			UIAndroidQuitButton quit = new GameObject("Quit").AddComponent<UIAndroidQuitButton>();
 			PlayerLoop.Step();
 			Assert.Equal("Version 1", version.versionText.text);
@@ -169,11 +168,6 @@ namespace Tests.Rest
 			Tap.Tap(version);
 			Assert.Equal(1, Logged("UIVersionButton  OnPointerClick email"));
 
-			// The link button only logs the tap; nothing opens its url.
-			Tap.Tap(url);
-			Assert.Equal(1, Logged("UIURLButton  OnPointerClick"));
-			Assert.Equal(0, Logged("OpenURL"));
-
 			// The back button does what a tap on quit does: the native exit ad; gone, it hears nothing.
 			PressBack();
 			quit.OnClick();
@@ -183,6 +177,20 @@ namespace Tests.Rest
 			PressBack();
 			Assert.Equal(2, Logged("showPosAds(intervalexitgame"));
 			NoFaults();
+		}
+
+		[Fact]
+		public void EachUrlButtonOpensItsOwnUrl()
+		{
+			string[] urls = { "https://example.com/help", "https://example.com/privacy" };
+			foreach (string url in urls)
+			{
+				UIURLButton button = new GameObject("Url").AddComponent<UIURLButton>();
+				button.url = url;
+				Tap.Tap(button);
+			}
+
+			Assert.Equal(urls, logs.Where(l => l.StartsWith("Application.OpenURL: ")).Select(l => l.Substring(21)));
 		}
 	}
 }
