@@ -28,7 +28,7 @@ public class UIGoalSummary : TweenVisibleContainer
         }
         playerImage.sprite = character.sprite;
         playerName.text = character.displayName;
-        levelInstructions.text = goals.Length == 0 ? "Kill every zombie!" : levelIndex >= 0 ? "Level " + (levelIndex + 1) : "Daily Level";
+        levelInstructions.text = goals.Length == 0 ? Language.Get("KILL_ALL_ZOMBIES") : levelIndex >= 0 ? Language.Get("DAY") + " " + (levelIndex + 1) : Language.Get("DAILY_LEVEL");
         // Called back when the timed hide ends.
         _onFinish = callback;
         gameObject.SetActive(true);

@@ -93,7 +93,7 @@ namespace Tests.Level
 			Assert.Equal("0/8", GameScene.hud.goals.goalImages[0].goalText.text);
 			Assert.False(GameScene.hud.goals.goalImages[1].gameObject.activeSelf);
 			Assert.Equal(5, ShotsShown());
-			Assert.Equal("Level 2", GameScene.hud.goalSummary.levelInstructions.text);
+			Assert.Equal("Day 2", GameScene.hud.goalSummary.levelInstructions.text);
 			Assert.Equal("8", GameScene.hud.goalSummary.goalImages[0].goalText.text);
 
 			Assert.False(GameScene.hud.topBar.visible);

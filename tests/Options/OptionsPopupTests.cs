@@ -119,17 +119,18 @@ namespace Tests.Options
 			Func<int, int, int, int, bool> within = (m0, d0, m1, d1) => now > new DateTime(now.Year, m0, d0) && now < new DateTime(now.Year, m1, d1);
 			bool halloween = within(10, 17, 11, 1), christmas = within(12, 4, 12, 26), easter = within(3, 13, 4, 2);
 			Assert.Equal((halloween, christmas, easter), (Holidays.isHalloween, Holidays.isChristmas, Holidays.isEaster));
-			string theme = halloween ? "Theme_Halloween" : christmas ? "Theme_Christmas" : easter ? "Theme_Easter" : "Theme_01";
-			Assert.Equal(theme, ThemeSettings.GetAppropriateThemeName("Theme_01"));
+			string holiday = halloween ? "Halloween" : christmas ? "Christmas" : easter ? "Easter" : null;
+			Assert.Equal(holiday == null ? "Theme_01" : "Theme_" + holiday, ThemeSettings.GetAppropriateThemeName("Theme_01"));
+			Assert.Equal(holiday ?? "Street", ThemeSettings.LoadSettings("Theme_01").displayName);
 
+			// The zombie keeps the day's hat on its head and drops the others.
 			GameObject level = OptionsKit.Root("level");
 			Zombie zombie = UnityEngine.Object.Instantiate(Resources.Load<Zombie>("Zombies/Zombie_01"), level.transform);
-			zombie.halloweenHat = OptionsKit.Add<Rigidbody>(zombie.gameObject, "HalloweenHat");
-			zombie.christmasHat = OptionsKit.Add<RectTransform>(zombie.gameObject, "ChristmasHat").gameObject;
-			zombie.easterHat = OptionsKit.Add<RectTransform>(zombie.gameObject, "EasterHat").gameObject;
 			level.SetActive(true);
 			PlayerLoop.Step();
-			Assert.Equal((halloween, christmas, easter), ((bool)zombie.transform.Find("HalloweenHat"), (bool)zombie.transform.Find("ChristmasHat"), (bool)zombie.transform.Find("EasterHat")));
+			Transform head = zombie.transform.Find("Body/Head");
+			Assert.Equal((halloween, christmas, easter), ((bool)head.Find("HalloweenHat"), (bool)head.Find("ChristmasHat"), (bool)head.Find("EasterHat")));
+			Assert.Equal((halloween, christmas, easter), ((bool)zombie.halloweenHat, (bool)zombie.christmasHat, (bool)zombie.easterHat));
 			if (halloween)
 				Assert.True(zombie.halloweenHat.isKinematic && !zombie.halloweenHat.detectCollisions);
 		}

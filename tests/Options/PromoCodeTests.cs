@@ -140,7 +140,8 @@ namespace Tests.Options
 			Assert.True(DyingLightReskin.isActive);
 			Toggle(false);
 			Assert.Equal(2, _changes);
-			Assert.Equal("Street", ThemeSettings.LoadSettings("Theme_01").displayName);
+			// The plain theme, or the day's holiday theme.
+			Assert.NotEqual("Harran", ThemeSettings.LoadSettings("Theme_01").displayName);
 			Assert.Same(Resources.Load("SpawnSettings/Zombies_01"), ZombieCollection.LoadCollection("Zombies_01"));
 			Assert.Equal("Zombie", ZombieGoalSettings.LoadSettings("Zombie_01").displayName);
 			Assert.Same(Resources.Load<Sprite>("GoalImages/Zombie_01"), new GoalImage("Zombie_01").sprite);
