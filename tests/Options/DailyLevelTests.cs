@@ -120,6 +120,12 @@ namespace Tests.Options
 			int played = 0;
 			popup.Show(null, null, () => played++);
 			PlayerLoop.Step();
+			// UIDateTime skips a first countdown whose seconds read 0; the next second draws it.
+			while (popup.timer.time.text == "")
+			{
+				System.Threading.Thread.Sleep(20);
+				PlayerLoop.Step();
+			}
 			Assert.Equal(picked.Select(l => l.stars), popup.levelButtons.Select(Lit));
 			Assert.All(popup.levelButtons, b => Assert.Same(singles[0].weaponSprite, b.weapon.sprite));
 			Assert.StartsWith(Language.Get("TIME_REMAINING") + " ", popup.timer.time.text);
