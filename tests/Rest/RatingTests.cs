@@ -190,7 +190,7 @@ namespace Tests.Rest
 				Tap.Tap(button);
 			}
 
-			Assert.Equal(urls, logs.Where(l => l.StartsWith("Application.OpenURL: ")).Select(l => l.Substring(21)));
+			Assert.Equal(urls.Select(u => "Application.OpenURL: " + u), logs.Where(l => l.StartsWith("Application.OpenURL: ")));
 		}
 	}
 }
