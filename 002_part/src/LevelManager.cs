@@ -459,6 +459,7 @@ public class LevelManager : MonoBehaviour {
 		lastTurnArea = currentArea;
 		lastTurnRemainingShots = shotsRemaining;
 		lastTurnShots = currentShots;
+		_lastTurnRampage = rampage;
 		spawnManager.StartTurn();
 
 		hud.UseBullet();
@@ -1182,7 +1183,9 @@ public class LevelManager : MonoBehaviour {
 		// so the board matches the saved turn.
 		for( int i = 0; i < _spawnedZombies.Count; i++ ) {
 			_orderedZombies.Remove( _spawnedZombies[i] );
-			_zombies[_spawnedZombies[i].point.x, _spawnedZombies[i].point.y] = null;
+			// A revived zombie may have taken this cell back in Rewind; its entry stays.
+			if( _zombies[_spawnedZombies[i].point.x, _spawnedZombies[i].point.y] == _spawnedZombies[i] )
+				_zombies[_spawnedZombies[i].point.x, _spawnedZombies[i].point.y] = null;
 			_spawnedZombies[i].Recycle();
 		}
 		_spawnedZombies.Clear();

@@ -104,5 +104,50 @@ namespace Tests.Play
 			Assert.Equal(5, m.shotsRemaining);
 			Assert.Equal(1, thing.rewinds);
 		}
+
+		[Fact]
+		public void RewindingAShotTakenInTheRampageKeepsTheRampage()
+		{
+			LevelManager m = Open(2);
+			Shoot(AlongTheFloor);
+			Fire(AlongTheFloor);
+			Assert.True(RunUntil(() => LevelManager.rampage));
+			Assert.True(RunUntil(() => hud.lastStand.framing.visible, 3f));
+			Assert.True(RunUntil(() => !m.controlDisabled));
+
+			Shoot(Upwards());
+			hud.Rewind();
+			hud.rewindScreen.Purchase();
+			Assert.True(RunUntil(() => !m.controlDisabled));
+			Assert.Equal(3, m.shotsRemaining);
+			Assert.True(LevelManager.rampage);
+		}
+
+		[Fact]
+		public void RewindingARefilledWaveLeavesTheRevivedZombiesOnTheirCells()
+		{
+			// level_04: the repeating group refills the cells of the zombies the shot killed.
+			LevelManager m = Open(4);
+			Shoot(Upwards());
+			Shoot(Upwards());
+			Assert.True(RunUntil(() => !m.controlDisabled));
+			Fire(AlongTheFloor);
+			Assert.True(RunUntil(() => Columns().Length == 0));
+			// The shot throws the bodies off their cells, as the engine's physics would.
+			foreach (ZombieRagdoll r in Object.FindObjectsOfType<ZombieRagdoll>())
+				r.transform.position += new Vector3(0f, 30f, 0f);
+			Assert.True(RunUntil(() => Columns().Length > 0));
+			Assert.True(RunUntil(() => !m.controlDisabled));
+
+			hud.Rewind();
+			hud.rewindScreen.Purchase();
+			Assert.True(RunUntil(() => !m.controlDisabled));
+			PlayerLoop.RunSeconds(3f);
+			Assert.Equal(new[] { 25, 29, 36, 40, 47, 51 }, Columns());
+
+			// The cells are still taken, so the next refill puts no second zombie on them.
+			Shoot(Upwards());
+			Assert.Equal(new[] { 25, 29, 36, 40, 47, 51 }, Columns());
+		}
 	}
 }
