@@ -93,19 +93,21 @@ public class Zombie : MonoBehaviour {
 			halloweenHat.isKinematic = true;
 		}
 
-		Quaternion offsetQuaternion = Quaternion.Euler(eyeRotationOffset);
-		Matrix4x4 _headLocalMatrix = Matrix4x4.TRS(head.position, head.rotation * offsetQuaternion, Vector3.one);
+		if(head != null) {
+			Quaternion offsetQuaternion = Quaternion.Euler(eyeRotationOffset);
+			Matrix4x4 _headLocalMatrix = Matrix4x4.TRS(head.position, head.rotation * offsetQuaternion, Vector3.one);
 
-		// The look pivot faces along the head's offset right axis, and its child holds the head's
-		// rest rotation. Aiming the pivot at a target gives the head rotation to copy, keeping the
-		// rest offset.
-		_lookTransform = new GameObject("_lookTransform").transform;
-		_lookChild = new GameObject("_lookChild").transform;
-		_lookChild.parent = _lookTransform;
-		_lookTransform.parent = _transform;
-		_lookTransform.position = head.position;
-		_lookTransform.forward = _headLocalMatrix.MultiplyVector(Vector3.right);
-		_lookChild.rotation = head.rotation;
+			// The look pivot faces along the head's offset right axis, and its child holds the
+			// head's rest rotation. Aiming the pivot at a target gives the head rotation to copy,
+			// keeping the rest offset.
+			_lookTransform = new GameObject("_lookTransform").transform;
+			_lookChild = new GameObject("_lookChild").transform;
+			_lookChild.parent = _lookTransform;
+			_lookTransform.parent = _transform;
+			_lookTransform.position = head.position;
+			_lookTransform.forward = _headLocalMatrix.MultiplyVector(Vector3.right);
+			_lookChild.rotation = head.rotation;
+		}
 
 		// Joint names must be unique; Dictionary.Add throws on a duplicate name.
 		_organizedJoints = new Dictionary<string, ZombieJoint>(joints.Length);
@@ -148,6 +150,8 @@ public class Zombie : MonoBehaviour {
 	}
 
 	public void PlaySpawn() {
+		// PlayReverseSpawn may have left the clip running backwards.
+		zombieAnimation["spawn"].speed = 1f;
 		zombieAnimation.Play("spawn");
 		zombieAnimation["idle_A"].normalizedTime = UnityEngine.Random.Range(0f, 1f);
 		zombieAnimation.PlayQueued("idle_A");
@@ -502,6 +506,10 @@ public class Zombie : MonoBehaviour {
 	/// distance check.
 	/// </summary>
 	public void LookDirection(Vector3 dir) {
+		if(head == null) {
+			return;
+		}
+
 		Vector3 newEulers = head.localEulerAngles;
 		
 			_lookTransform.forward = dir;

@@ -37,6 +37,10 @@ public class ZombieSpawner : MonoBehaviour
 		z.transform.position = transform.position;
 		z.Spawn ( point );
 
+		if ( killCallback != null ) {
+			z.onKilled = ( killed, bonus, position ) => killCallback ( killed, bonus );
+		}
+
 		_spawnCount++;
 
 		return z;

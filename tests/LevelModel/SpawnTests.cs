@@ -102,5 +102,33 @@ namespace Tests.LevelModel
 			// The turn again spawns the same segment and the same count.
 			Assert.Equal(SegmentCells(4), Turn(true));
 		}
+
+		[Fact]
+		public void ASpawnerTellsItsCallerOfTheKill()
+		{
+			ZombieSpawner spawner = new GameObject("spawner").AddComponent<ZombieSpawner>();
+			spawner.zombiePrefab = Tests.Play.PlayScene.Zombie("zombie_basic", Vector3.zero);
+			spawner.Initialize(new Grid(66, 20), new Zombie[66, 20]);
+			List<Zombie> killed = new List<Zombie>();
+
+			Zombie z = spawner.SpawnZombie((k, bonus) => killed.Add(k));
+			Tests.Play.PlayScene.Explode(z);
+
+			Assert.Equal(new[] { z }, killed);
+			Assert.Empty(faults);
+		}
+
+		[Fact]
+		public void AZombieSpawnedAgainAfterTheReverseSpawnPlaysItsSpawnForwards()
+		{
+			Zombie z = Object.Instantiate(ZombieCollection.LoadCollection("lm_zombies").zombies[0]);
+			z.PlayReverseSpawn();
+			PlayerLoop.RunSeconds(1.5f);
+
+			z.PlaySpawn();
+			PlayerLoop.RunSeconds(0.5f);
+			Assert.True(z.zombieAnimation.IsPlaying("spawn"));
+			Assert.Equal(0.5f, z.zombieAnimation["spawn"].normalizedTime, 1);
+		}
 	}
 }

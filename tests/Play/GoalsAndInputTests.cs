@@ -54,6 +54,20 @@ namespace Tests.Play
 		}
 
 		[Fact]
+		public void AZombieModelWithoutAHeadIsKilledAndCountedLikeAnyOther()
+		{
+			Zombie z = PlayScene.Zombie("zombie_basic", Vector3.zero, false);
+			ZombieGoal goal = PlayScene.Goal(z, 2);
+			UIPointManager points = PlayScene.Points(goal);
+			z.onKilled = points.KillZombie;
+
+			PlayScene.Explode(z);
+			Assert.False(z.gameObject.activeSelf);
+			Assert.Equal(1, goal.count);
+			Assert.Empty(faults);
+		}
+
+		[Fact]
 		public void RampageKillCountsDoubleAndRewindTakesBackOnlyThatTurn()
 		{
 			Zombie a = PlayScene.Zombie("zombie_basic", Vector3.zero);

@@ -7,8 +7,8 @@ namespace Tests.Play
 	static class PlayScene
 	{
 		// A zombie as its prefab is: mesh, fire, head, animation, sounds, ragdoll, and a collider on
-		// the zombie layer that routes hits to it; spawned on the grid.
-		public static Zombie Zombie(string name, Vector3 position)
+		// the zombie layer that routes hits to it; spawned on the grid. Some models have no head.
+		public static Zombie Zombie(string name, Vector3 position, bool withHead = true)
 		{
 			var go = new GameObject(name);
 			go.SetActive(false);
@@ -22,8 +22,11 @@ namespace Tests.Play
 			z.fire = go.AddComponent<ZombieFire>();
 			z.fire.zombie = z;
 			z.fire.fireNodes = new ZombieFireNode[0];
-			z.head = new GameObject("head").transform;
-			z.head.SetParent(go.transform, false);
+			if (withHead)
+			{
+				z.head = new GameObject("head").transform;
+				z.head.SetParent(go.transform, false);
+			}
 			z.joints = new ZombieJoint[0];
 			z.armorPieces = new ArmorPiece[0];
 			z.colliders = new Collider[0];
