@@ -53,7 +53,8 @@ public class BonusPoints : BonusItem
 					if(goals[i].remaining > 0)
 						allZero = false;
 					
-					if(goals[i].remaining < smallestCount)
+					// A finished goal is passed over, so the bonus goes to one still open.
+					if(goals[i].remaining > 0 && goals[i].remaining < smallestCount)
 					{
 						smallestCount = goals[i].remaining;
 						index = i;

@@ -194,7 +194,7 @@ public class LevelGoalPuppySettings : LevelGoalSettings
 			int remain = segments.Count - i;
 			// Selection sampling: each segment is taken with chance left over remain, so every
 			// subset of the required size is equally likely.
-			if (Random.Range(0, remain - left + 1) == 0)
+			if (Random.Range(0, remain) < left)
 			{
 				toSpawn[g.spawnCount - left] = SpawnItem(m, segments[i]);
 				left--;

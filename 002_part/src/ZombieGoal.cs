@@ -145,7 +145,11 @@ public class ZombieGoal : IGoal
 	
 	public void Serialize(BinaryWriter writer)
 	{
-		writer.Write(settings.name);
+		// LoadSettings adds the reskin suffix back, so the name is stored without it.
+		string n = settings.name;
+		if(Application.isPlaying && DyingLightReskin.isActive && n.EndsWith(ZombieGoalSettings.dyingLightSuffix))
+			n = n.Substring(0, n.Length - ZombieGoalSettings.dyingLightSuffix.Length);
+		writer.Write(n);
 		writer.Write(needed);
 	}
 }

@@ -130,7 +130,17 @@ public class ZombieSpawnSettings : SpawnSettings
 
 			n = spawns.segmentCount;
 			w = n - _spawnSegment;
-			count = _selectedSpawns.Count;
+			count = 0;
+
+			// As in the repeating branch, only empty cells count, so next stays within the free
+			// candidates.
+			for ( int i = 0; i < _selectedSpawns.Count; i++ ) {
+				GridPoint pt = GridUtils.IndexToPoint ( spawns.width, spawns.height, _selectedSpawns[i].index );
+
+				if ( zombies[pt.x,pt.y] == null ) {
+					count++;
+				}
+			}
 
 			if ( _currentSpawnCount < 0 ) {
 				spawnCount = count;
@@ -328,7 +338,12 @@ public class ZombieSpawnSettings : SpawnSettings
 	{
 		base.Serialize ( writer );
 
-		writer.Write ( collection.name );
+		// LoadCollection adds the reskin suffix back, so the name is stored without it.
+		string n = collection.name;
+		if ( Application.isPlaying && DyingLightReskin.isActive && n.EndsWith ( ZombieCollection.dyingLightSuffix ) ) {
+			n = n.Substring ( 0, n.Length - ZombieCollection.dyingLightSuffix.Length );
+		}
+		writer.Write ( n );
 		writer.Write ( weights.name );
 
 		if ( continueWeights != null ) {

@@ -125,6 +125,23 @@ namespace Tests.Rest
 		}
 
 		[Fact]
+		public void LeastNeededBonusPointsGoToTheOpenGoalClosestToDone()
+		{
+			LevelManager m = GameScene.Open(3);
+			ZombieGoalSettings kind = m.zombieGoals[0].settings;
+			ZombieGoal done = new ZombieGoal { settings = kind, needed = 2 };
+			done.CountPoints(2, 2);
+			m.spawnManager.zombieGoals = new[] { done, new ZombieGoal { settings = kind, needed = 9 }, new ZombieGoal { settings = kind, needed = 4 } };
+			BonusPoints points = ScriptableObject.CreateInstance<BonusPoints>();
+			points.selectionType = BonusPointSelectionType.LEASTNEEDED;
+			points.countType = BonusPointCountType.AMOUNT;
+			points.countValue = 3;
+
+			BonusItemData d = points.GetData(m);
+			Assert.Equal((2, 3), (d.index, d.count));
+		}
+
+		[Fact]
 		public void TheBonusRoulettePicksAnItemAndGivesItsBonus_TheWeaponChoiceFollowsAmmoAndCooldown()
 		{
 			LevelManager m = GameScene.Open(3);

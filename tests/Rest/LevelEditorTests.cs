@@ -22,6 +22,18 @@ namespace Tests.Rest
 		}
 
 		[Fact]
+		public void TheEditorsCopyOfALevelKeepsItsGoalsAndZombiesWhileTheReskinIsOn()
+		{
+			DyingLightReskin.isActive = true;
+			LevelData saved = new LevelData(new BinaryReader(new MemoryStream(Resources.Load<TextAsset>("LevelData/level_01").bytes)));
+			LevelData copy = new LevelData(saved);
+
+			Assert.Equal("Zombie_01_DL", saved.spawnManager.zombieGoals[0].settings.name);
+			Assert.Same(saved.spawnManager.zombieGoals[0].settings, copy.spawnManager.zombieGoals[0].settings);
+			Assert.Same(saved.spawnManager.zombieSpawns[0].collection, copy.spawnManager.zombieSpawns[0].collection);
+		}
+
+		[Fact]
 		public void TheEditorsCopyOfALevelAndTheDirectoryItBuildsStandOnTheirOwn()
 		{
 			StartUp.Services();
