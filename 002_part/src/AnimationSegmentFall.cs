@@ -72,6 +72,9 @@ public class AnimationSegmentFall : AnimationSegment
 	
 	public override void SetFrameWeight(Animation anim, float time, float weight)
 	{
+		if(_length == 0)
+			return;
+		
 		AnimationState state = anim[animationName];
 		while(time < 0)
 			time += _length;

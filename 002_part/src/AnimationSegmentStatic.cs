@@ -59,11 +59,15 @@ public class AnimationSegmentStatic : AnimationSegment
 	
 	public override void SetLastFrameWeight(Animation anim, float weight)
 	{
-		SetFrameWeight(anim, _length, weight);
+		// Stays just short of _length so the wrap does not land back on time 0.
+		SetFrameWeight(anim, _length - 0.01f, weight);
 	}
 	
 	public override void SetFrameWeight(Animation anim, float time, float weight)
 	{
+		if(_length == 0)
+			return;
+		
 		AnimationState state = anim[animationName];
 		while(time < 0)
 			time += _length;

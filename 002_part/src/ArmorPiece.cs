@@ -37,7 +37,7 @@ public class ArmorPiece : MonoBehaviour {
 		_rigidbody.detectCollisions = false;
 		GoKitLite.instance.positionTo(_transform, 1.5f, _defaultParent.TransformPoint(_defaultPosition), 0f, GoKitLiteEasing.Quadratic.EaseIn)
 			.setCompletionHandler(OnRewind);
-		GoKitLite.instance.rotationTo(_transform, 1.5f, _defaultParent.eulerAngles + _defaultRotation, 0f, GoKitLiteEasing.Quadratic.EaseIn);
+		GoKitLite.instance.rotationTo(_transform, 1.5f, (_defaultParent.rotation * Quaternion.Euler(_defaultRotation)).eulerAngles, 0f, GoKitLiteEasing.Quadratic.EaseIn);
 
 	}
 

@@ -188,10 +188,10 @@ public class Character : MonoBehaviour {
 			fireDirection = (targetPosition - fireObjectPosition).normalized;
 			
 			// Shift past direction values forward
-			for (int i = 1; i < _previousTouchDirections.Length; i++) {
-				// Each slot copies the one below it, so after this loop every slot holds the
-				// previous front value; the direction used below is always a past frame's
-				// direction, never this frame's.
+			for (int i = _previousTouchDirections.Length - 1; i > 0; i--) {
+				// Each slot copies the one below it, from the back, so the last slot holds the
+				// direction of nine frames before this one; the direction used below is always a
+				// past frame's direction, never this frame's.
 				_previousTouchDirections[i] = _previousTouchDirections[i-1];
 			}
 			// Add new direction value

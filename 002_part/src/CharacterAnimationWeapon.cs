@@ -41,7 +41,7 @@ public class CharacterAnimationWeapon : CharacterAnimation {
 		weapon.UpdateIK();
 		
 		animator.SetLookAtPosition(_targetLookPoint);
-		animator.SetLookAtWeight(_targetLookValue);
+		animator.SetLookAtWeight(_lookWeight);
 	}
 	
 	void LateUpdate() {

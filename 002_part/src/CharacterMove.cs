@@ -251,7 +251,7 @@ public class CharacterMove
 				if (r > rdist2)
 				{
 					_exitsLength += m.exits[i].length - m.exits[i].GetTimeToDistance(m.exits[i].distance - rdist2);
-					_exitsPosition += m.exits[i].endPosition - m.exits[i].PositionAtDistance(rdist2);
+					_exitsPosition += m.exits[i].endPosition - m.exits[i].PositionAtDistance(m.exits[i].distance - rdist2);
 					break;
 				}
 				_exitsLength += m.exits[i].length;

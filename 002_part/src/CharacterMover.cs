@@ -166,7 +166,7 @@ public class CharacterMover : MonoBehaviour
 			if (t < 0.2f)
 			{
 				// The speed ramps over the first 0.2 seconds of move time.
-				s *= Mathf.Lerp(0.8f, 1, (0.2f - t) / 0.2f);
+				s *= Mathf.Lerp(0.8f, 1, t / 0.2f);
 			}
 
 			float dt = Time.deltaTime * s;

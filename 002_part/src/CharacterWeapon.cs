@@ -73,10 +73,11 @@ public class CharacterWeapon : MonoBehaviour
 		Vector3 position = anchors[0].weaponPosition;
 		Quaternion rotation = anchors[0].weaponRotation;
 		// w is the share of total weight folded in so far; each anchor is blended in by its weight
-		// against that share. With weights 1 and 1: w = 0.5, t = 1 / (0.5 + 1) ≈ 0.67.
+		// against the weight that share stands for. With weights 1 and 1: w = 0.5,
+		// t = 1 / (0.5 * 2 + 1) = 0.5.
 		float w = anchors[0].weightValue / weight;
 		for (int j = 1; j < anchors.Length; ++j) {
-			float t = w / j;
+			float t = w * weight;
 			t = anchors[j].weightValue / (t + anchors[j].weightValue);
 			position = Vector3.Lerp(position, anchors[j].weaponPosition, t);
 			rotation = Quaternion.Lerp(rotation, anchors[j].weaponRotation, t);

@@ -243,9 +243,9 @@ public class ZombieFireNode : MonoBehaviour
             capsuleC.radius = capsule.radius + 0.25f;
             capsuleC.isTrigger = true;
 
-            // Flame box covers the whole capsule: length is height plus both end caps, width is
-            // the diameter; height 1, radius 0.2 gives 1.4 by 0.4 by 0.4.
-            float total = capsule.height + capsule.radius * 2;
+            // Flame box covers the whole capsule: length is the height, which already holds both
+            // end caps, width is the diameter; height 1, radius 0.2 gives 1 by 0.4 by 0.4.
+            float total = capsule.height;
             float o = capsule.radius * 2;
             Vector3 s;
             // direction 0, 1 and 2 are the X, Y and Z axes of CapsuleCollider.

@@ -172,8 +172,6 @@ public class ZombieRagdollSection : MonoBehaviour
                     BloodMist.CreateBlood(attachedTransform, Vector3.zero, color);
                     attachedTransform.parent = attachedTransformParent;
                 }
-                // Leaves the loop after the first tear; bodies are still woken and pushed below.
-                break;
             }
         }
 

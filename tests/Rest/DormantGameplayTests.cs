@@ -200,6 +200,63 @@ namespace Tests.Rest
 			NoFaults();
 		}
 
+		[Fact]
+		public void AGunHeldByTwoEqualHandsSitsMidwayAndATornLimbsOtherBonesStillTakeTheLivingPose()
+		{
+			// The gun, held by two hands of equal weight; one hand moves 2 to the right.
+			GameObject go = new GameObject("Gun");
+			go.SetActive(false);
+			CharacterWeapon gun = go.AddComponent<CharacterWeapon>();
+			gun.animator = Add<Animator>(gun, "Model");
+			gun.anim = go.AddComponent<Animation>();
+			gun.muzzleFlash = Add<Animator>(gun, "Flash");
+			gun.shell = Add<RecycleableObject>(null, "Shell");
+			gun.sounds = ScriptableObject.CreateInstance<SoundCollection>();
+			gun.sounds.soundEffects = new SoundEffect[0];
+			Transform left = Child(null, "Left").transform, right = Child(null, "Right").transform;
+			gun.anchors = new[] { Hand(left), Hand(right) };
+			go.SetActive(true);
+			gun.UpdateIK(); // starts capturing the hands' hold
+			PlayerLoop.Step();
+			left.position = new Vector3(2f, 0f, 0f);
+			gun.UpdateIK();
+			Assert.Equal(1f, go.transform.position.x, 3);
+
+			// A blast tears the arm at its first bone; the second bone still takes the living pose.
+			ZombieRagdollSection arm = new GameObject("Arm").AddComponent<ZombieRagdollSection>();
+			arm.ragdollJoints = new[] { Bone(arm, "upper"), Bone(arm, "lower") };
+			arm.attachedJoint = arm.ragdollJoints[0].gameObject.AddComponent<CharacterJoint>();
+			var living = new System.Collections.Generic.Dictionary<string, ZombieJoint>();
+			foreach (var (name, y) in new[] { ("upper", 2f), ("lower", 1f) })
+			{
+				living[name] = new GameObject(name).AddComponent<ZombieJoint>();
+				living[name].transform.position = new Vector3(5f, y, 0f);
+			}
+			arm.Explode(living, new Vector3(5f, 2f, 0f), 2f, 1f, Color.red);
+			Assert.Equal(new Vector3(5f, 1f, 0f), arm.ragdollJoints[1].transform.position);
+
+			// A fall whose clip was missing when sampled has no length; posing its last frame returns.
+			AnimationSegmentFall fall = ScriptableObject.CreateInstance<AnimationSegmentFall>();
+			fall.animationName = "Fall";
+			fall.SampleData(gun.anim, null, null, 0.1f);
+			Assert.True(System.Threading.Tasks.Task.Run(() => fall.SetLastFrameWeight(gun.anim, 1f)).Wait(2000));
+			NoFaults();
+		}
+
+		static WeaponAnchor Hand(Transform t)
+		{
+			return new WeaponAnchor { weightValue = 1f, joint = t, anchor = t };
+		}
+
+		static ZombieRagdollJoint Bone(ZombieRagdollSection section, string name)
+		{
+			ZombieRagdollJoint bone = Add<ZombieRagdollJoint>(section, name);
+			bone.jointName = name;
+			bone.gameObject.AddComponent<Rigidbody>();
+			bone.gameObject.AddComponent<BoxCollider>();
+			return bone;
+		}
+
 		static Weapon Weapon(string name, int shots, int cooldown)
 		{
 			WeaponSettings s = ScriptableObject.CreateInstance<WeaponSettings>();
