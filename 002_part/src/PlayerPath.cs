@@ -94,6 +94,7 @@ public class PlayerPathPoint
 		}
 		else
 		{
+			position.x = after.x;
 			position.y = before.y;
 			type = after.y > position.y ? PlayerPointType.CLIMB : PlayerPointType.FALL;
 		}
@@ -1084,8 +1085,6 @@ public class PlayerPath
 	{
 		_settings = s;
 
-		int offset = segments.Length * _settings.segmentWidth;
-
 		PlayerFiringPointCollection[] newCollections = new PlayerFiringPointCollection[_settings.areas];
 
 		int counter = 0;
@@ -1111,7 +1110,7 @@ public class PlayerPath
 				}
 				else
 				{
-					newCollections[counter - 1].OffsetPathPoints((i - counter) * _settings.physicalSegmentWidth - offset);
+					newCollections[counter - 1].OffsetPathPoints((i - counter) * _settings.physicalSegmentWidth);
 				}
 			}
 			counter++;

@@ -119,6 +119,27 @@ namespace Tests.Rest
 		}
 
 		[Fact]
+		public void TheHerosPathKeepsItsLegsUprightWhenAPointIsDraggedAndItsPointsWhenALaterAreaIsCut()
+		{
+			// Three areas; the hero climbs three rows from the first to the second and comes down again.
+			PlayerPath path = new PlayerPath(Level(3));
+			path[1, 0] = 3;
+			PlayerMovePath move = path.GetMovePath(0, 0, 0);
+			Assert.Equal(4, move.points);
+
+			// The walk on top dragged 2 to the right: the climb up to it moves along.
+			move[2] = move[2] + new Vector3(2f, 0f, 0f);
+			Assert.Equal(move[2].x, move[1].x);
+
+			// The third area cut out: the first path's points stay where they were.
+			Vector3[] before = { move[1], move[2] };
+			path.RemoveSegments(Level(2), new[] { 2 });
+			move = path.GetMovePath(0, 0, 0);
+			Assert.Equal(before, new[] { move[1], move[2] });
+			NoFaults();
+		}
+
+		[Fact]
 		public void TheAnalysisWeighsEachSpawnCellByTheBouncesAShotFromTheFiringPointNeedsToReachIt()
 		{
 			// One area: 33 x 20 spawn cells over a 66 x 40 block grid with a pillar 6 wide and 25 high
