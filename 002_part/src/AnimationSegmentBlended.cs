@@ -164,6 +164,7 @@ public class AnimationSegmentBlended : AnimationSegment
 		   movementType == AnimationMovementType.CLIMB)
 			return;
 		
+		SampleWalk(anim, leftFoot, rightFoot, increment);
 	}
 	
 	/// <summary>

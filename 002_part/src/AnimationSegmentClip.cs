@@ -195,6 +195,11 @@ public class AnimationSegmentClip : AnimationSegment
 		
 		if(movementType == AnimationMovementType.FALL)
 			return;
+		
+		if(movementType == AnimationMovementType.WALK)
+			SampleWalk(anim, leftFoot, rightFoot, increment);
+		else
+			SampleClimb(anim, leftFoot, rightFoot, increment);
 	}
 	
 	[Conditional("UNITY_EDITOR")]
