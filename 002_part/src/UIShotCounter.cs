@@ -31,8 +31,9 @@ public class UIShotCounter : MonoBehaviour
 			_bullets.Add(bullet);
 		}
 		_shotCount = shots;
-		// At least one shot is required, or this index is -1 and throws.
-		_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		// With no shots there is no next bullet to mark.
+		if(_shotCount > 0)
+			_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
 	}
 
 	public void UseShot()
@@ -58,8 +59,9 @@ public class UIShotCounter : MonoBehaviour
 			_bullets[i].gameObject.SetActive(i < _shotCount);
 			_bullets[i].localScale = Vector3.one;
 		}
-		// SetShots(0) throws here, because it would index -1.
-		_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		// With no shots left there is no next bullet to mark.
+		if(_shotCount > 0)
+			_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
 	}
 
 

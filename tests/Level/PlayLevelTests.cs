@@ -34,6 +34,9 @@ namespace Tests.Level
 			Assert.True(m.singleScreen);
 			Assert.Equal(4, Object.FindObjectsOfType<Zombie>().Length);
 			Assert.Equal(2, ShotsShown());
+			// No shot left: no bullet shown, none marked as the next.
+			GameScene.hud.shotCounter.SetShots(0);
+			Assert.Equal(0, ShotsShown());
 			Assert.True(GameScene.hud.restartButton.gameObject.activeSelf);
 			Assert.False(GameScene.hud.rewindButton.gameObject.activeSelf);
 			Assert.Empty(faults);
