@@ -34,6 +34,12 @@ public class UIFacebookUser : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (_user != null)
+            _user.onRefresh -= Refresh;
+    }
+
     protected void Refresh()
     {
         // A null user clears the picture and name.

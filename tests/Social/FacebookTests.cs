@@ -106,6 +106,13 @@ namespace Tests.Social
 			display.user = null;
 			Assert.Equal("", display.userName.text);
 			Assert.Null(display.userImage.sprite);
+
+			// Destroyed with its row, the display no longer follows the user.
+			display.user = ann;
+			Object.Destroy(root);
+			PlayerLoop.Step();
+			ann.Refresh(Graph("1", "Ann"));
+			Assert.Equal("Annie", display.userName.text);
 		}
 
 		// Pictures: a blank sprite at once (the download fails here: no network), one per id, at
