@@ -113,8 +113,9 @@ public class UIEnergyPopup : UIPopup
 			if(!_TEMP_Progress.energy.Purchase()) {
 				jc.CallStatic("showPosAds", "videomorechance", "UIEnergyPopup Purchase  videomorechance sdsa32");
 			}
-			
-			SZ3Analytics.GoldSpentEvent(_TEMP_Progress.energy.refillCost, _TEMP_Progress.progress.gold.amount, _TEMP_Progress.progress.currentLevel, energy, _path + "_energy");
+			else {
+				SZ3Analytics.GoldSpentEvent(_TEMP_Progress.energy.refillCost, _TEMP_Progress.progress.gold.amount, _TEMP_Progress.progress.currentLevel, energy, _path + "_energy");
+			}
 		}
 		else {
 			// The first refill is free.

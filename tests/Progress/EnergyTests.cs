@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Amazon.MobileAnalytics.MobileAnalyticsManager;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +10,11 @@ namespace Tests.Progress
 	public class EnergyTests : GameTest
 	{
 		static EnergySystem energy { get { return _TEMP_Progress.energy; } }
+
+		static int GoldSpentEvents()
+		{
+			return MobileAnalyticsManager.GetOrCreateInstance(null, null, "YOUR_MOBILE_ANALYTICS_APP_ID").RecordedEvents.Count(e => e.EventType == "gold_spent");
+		}
 
 		// As LevelManager does for the first level: a life on start, the result at the end.
 		static void PlayLevel(float completion)
@@ -102,9 +109,11 @@ namespace Tests.Progress
 			PlayerLoop.Step();
 			Assert.True(popup.purchaseButton.activeSelf && popup.requestButton.activeSelf);
 			Assert.Equal("看视频领取", popup.cost.text);
+			int spentEvents = GoldSpentEvents();
 			popup.Purchase();
 			Assert.Equal(5, energy.energy);
 			Assert.Equal(41, _TEMP_Progress.progress.gold.amount);
+			Assert.Equal(spentEvents + 1, GoldSpentEvents());
 
 			_TEMP_Progress.progress.gold.Spend(33);
 			PlayLevel(0.3f);
@@ -113,6 +122,8 @@ namespace Tests.Progress
 			Assert.Equal(4, energy.energy);
 			Assert.Equal(8, _TEMP_Progress.progress.gold.amount);
 			Assert.Contains(logs, l => l.Contains("showPosAds") && l.Contains("videomorechance"));
+			// No gold was spent, so none is reported.
+			Assert.Equal(spentEvents + 1, GoldSpentEvents());
 			Assert.False(popup.visible);
 		}
 
