@@ -72,6 +72,10 @@ public class TweenVisibleContainer : TweenVisibleBase
             tweens[i].tween.Show(CountTweenFinished, additionalDelay + totalCurrentDelay);
             totalCurrentDelay += tweens[i].nextTweenDelay;
         }
+
+        // With no entries nothing reports back, so the container is finished at once.
+        if (tweens.Length == 0)
+            OnTweenFinished();
     }
 
 
@@ -90,6 +94,9 @@ public class TweenVisibleContainer : TweenVisibleBase
             totalCurrentDelay += tweens[i].nextTweenDelay;
             tweens[i].tween.Hide(CountTweenFinished, additionalDelay + totalCurrentDelay);
         }
+
+        if (tweens.Length == 0)
+            OnTweenFinished();
     }
 
 

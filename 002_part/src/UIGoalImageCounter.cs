@@ -56,6 +56,7 @@ public class UIGoalImageCounter : TweenVisible
         _count = 0;
         _rawCount = 0;
         _bonus = 0;
+        _rawBonus = 0;
         count.text = "+0";
         bonus.text = "Smash Kill +0";
         count.gameObject.SetActive(false);

@@ -52,6 +52,10 @@ public class UIImageHighlight : MonoBehaviour {
 		pulseAnimation.postWrapMode = WrapMode.Loop;
 	}
 
+	void OnDestroy () {
+		Destroy(_imageMaterial);
+	}
+
 	protected virtual void Update () {
 		if (!_canvasTransform) {
 			return;

@@ -90,6 +90,7 @@ public class UIJumpScare : MonoBehaviour {
 			else {
 				_holdFrames = Random.Range(1, 5);
 			}
+			flickerObject.SetActive(!flickerObject.activeSelf);
 		}
 	}
 

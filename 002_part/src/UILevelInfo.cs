@@ -47,6 +47,7 @@ public class UILevelInfo : UIPopup
     {
         GRFacebook.onLoggedIn -= RefreshButtons;
         GRFacebook.onLoggedOut -= RefreshButtons;
+        Destroy(_backgroundImageMaterial);
     }
 
     private void Update()

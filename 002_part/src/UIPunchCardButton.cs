@@ -26,8 +26,8 @@ public class UIPunchCardButton : MonoBehaviour
 		if(!_rewardAvailable)
 			refreshTime.UpdateTime(_card.cooldownTimer);
 
-		// Same polling as the popup, but with no in-flight claim to wait for.
-		if(_claimAvailable != _rewardAvailable && GRAds.videoAvailable)
+		// Like the popup's polling, but with no in-flight claim to wait for, so it also follows the video going away.
+		if(_claimAvailable != (_rewardAvailable && GRAds.videoAvailable))
 			RefreshClaimAvailable();
 	}
 

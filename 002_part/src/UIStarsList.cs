@@ -41,7 +41,6 @@ public class UIStarsList : UIList<SZ3UserInfo> {
     if (user0 == null || user1 == null) {
       return 0;
     }
-    // Never returns 0 for two users, so equal star counts have no fixed order.
-    return user0.stars <= user1.stars ? 1 : -1;
+    return user1.stars.CompareTo(user0.stars);
   }
 }

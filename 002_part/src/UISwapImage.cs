@@ -40,7 +40,7 @@ public class UISwapImage : MonoBehaviour {
   }
 
   public void UnloadImage() {
-    if (_image.sprite == null || spriteLoaded == false) {
+    if ((_image.sprite == null && _spriteLoadRequest == null) || spriteLoaded == false) {
       return;
     }
     spriteLoaded = false;
