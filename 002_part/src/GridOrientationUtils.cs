@@ -271,20 +271,20 @@ public class GridOrientationUtils {
 		
 		// The borders sit one unit outside the grid on each side. Top and bottom are width + 2
 		// long to cover the corners. For example, width 10 and height 6 put the top wall at y =
-		// 3.5 with size 12 x 1. They are not multiplied by scale.
+		// 3.5 with size 12 x 1. Like the blocks, all but the depth are multiplied by scale.
 		if (createBorders) {
 			BlockColliderData top = new BlockColliderData();
-			top.position = new Vector3(0f, height * 0.5f + 0.5f, 0f);
-			top.scale = new Vector3(width + 2, 1f, depth);
+			top.position = new Vector3(0f, height * 0.5f + 0.5f, 0f) * scale;
+			top.scale = new Vector3((width + 2) * scale, scale, depth);
 			BlockColliderData bottom = new BlockColliderData();
-			bottom.position = new Vector3(0f, -(height * 0.5f + 0.5f), 0f);
-			bottom.scale = new Vector3(width + 2, 1f, depth);
+			bottom.position = new Vector3(0f, -(height * 0.5f + 0.5f), 0f) * scale;
+			bottom.scale = new Vector3((width + 2) * scale, scale, depth);
 			BlockColliderData left = new BlockColliderData();
-			left.position = new Vector3(-(width * 0.5f + 0.5f), 0f, 0f);
-			left.scale = new Vector3(1f, height, depth);
+			left.position = new Vector3(-(width * 0.5f + 0.5f), 0f, 0f) * scale;
+			left.scale = new Vector3(scale, height * scale, depth);
 			BlockColliderData right = new BlockColliderData();
-			right.position = new Vector3(width * 0.5f + 0.5f, 0f, 0f);
-			right.scale = new Vector3(1f, height, depth);
+			right.position = new Vector3(width * 0.5f + 0.5f, 0f, 0f) * scale;
+			right.scale = new Vector3(scale, height * scale, depth);
 			colliders.Add(top);
 			colliders.Add(bottom);
 			colliders.Add(left);
@@ -620,7 +620,7 @@ public class GridOrientationUtils {
 			// bind x and y to stay in bounds for the grid
 			int startT = Mathf.Max (curBoundary - (grid.width - 1), 0);
 			int startX = Mathf.Min (curBoundary, grid.width - 1);
-			int endX = Mathf.Max (curBoundary - flipper, -1);
+			int endX = Mathf.Max (curBoundary - flipper - 1, -1);
 			int curSegment = -1;
 			for (int tempX = startX; tempX >= endX; --tempX, ++startT) {
 				bool test = tempX != endX;
@@ -957,13 +957,13 @@ public class GridOrientationUtils {
 	}
 	
 	/// <summary>
-	/// Flood fill from (x, y) over 4-neighbours. The index is x + y*width with no per-axis check,
-	/// so only positions outside the array are rejected. When val is true it spreads through empty
+	/// Flood fill from (x, y) over 4-neighbours. The index is x + y*width; an x outside the row and
+	/// positions outside the array are rejected, so the fill never wraps into the next row. When val is true it spreads through empty
 	/// or angled cells; when false it spreads through filled cells.
 	/// </summary>
 	protected static void SetPointOccupied (int x, int y, byte[] open, GridSpaceOrientation[] grid, int width, bool val) {
 		int temp = x + y*width;
-		if (temp >= open.Length || temp < 0)
+		if (x < 0 || x >= width || temp >= open.Length || temp < 0)
 			return;
 
 		// Bit 2 marks a visited cell and is set before the match test. Each cell is therefore

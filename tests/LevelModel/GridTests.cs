@@ -74,5 +74,63 @@ namespace Tests.LevelModel
 			Assert.False(Physics.Raycast(new Vector3(-2.5f, 5f, 0f), Vector3.down, 20f));
 			Assert.Equal(3, colliders.Count);
 		}
+
+		[Fact]
+		public void AFillStaysInsideTheRowsItReaches()
+		{
+			// 4 x 3 cells, a wall down column 1: filling the empty left column leaves the right side
+			// alone, also from the first column's cells.
+			Grid grid = new Grid(4, 3);
+			for (int y = 0; y < 3; y++)
+			{
+				grid[new GridPoint(1, y)] = GridSpaceOrientation.All;
+			}
+			grid.FillGridAtIndex(0, true);
+
+			Assert.NotEqual(GridSpaceOrientation.None, grid[new GridPoint(0, 2)]);
+			for (int y = 0; y < 3; y++)
+			{
+				Assert.Equal(GridSpaceOrientation.None, grid[new GridPoint(2, y)]);
+				Assert.Equal(GridSpaceOrientation.None, grid[new GridPoint(3, y)]);
+			}
+		}
+
+		[Fact]
+		public void BordersSitOutsideTheGridAtTheCollidersScale()
+		{
+			// 4 x 2 cells at scale 2 span x -4..4 and y -2..2; a block in the bottom right corner.
+			Grid grid = new Grid(4, 2);
+			grid[new GridPoint(3, 0)] = GridSpaceOrientation.All;
+			List<BlockColliderData> colliders = GridOrientationUtils.SampleBlockColliders(4, 2, grid.GetEdges(), true, 2f);
+
+			Assert.Equal(5, colliders.Count);
+			BlockColliderData block = colliders[0], top = colliders[1], right = colliders[4];
+			Assert.Equal(4f, block.position.x + block.scale.x * 0.5f, 3);
+			Assert.Equal(4f, right.position.x - right.scale.x * 0.5f, 3);
+			Assert.Equal(4f, right.scale.y, 3);
+			Assert.Equal(2f, top.position.y - top.scale.y * 0.5f, 3);
+			Assert.Equal(12f, top.scale.x, 3);
+		}
+
+		[Fact]
+		public void ARampUnderTheCeilingCastsItsSlantedShadow()
+		{
+			// BlockWithRamp upside down: the block hangs from the ceiling, the ramp at (1, 4) in the
+			// top row under it.
+			Grid grid = new Grid(6, 5);
+			for (int x = 2; x <= 4; x++)
+			{
+				for (int y = 2; y <= 4; y++)
+				{
+					grid[new GridPoint(x, y)] = GridSpaceOrientation.All;
+				}
+			}
+			grid[new GridPoint(1, 4)] = GridSpaceOrientation.Upper_Left_Angled;
+			Assert.Equal(GridSpaceOrientation.Bottom_Left_Angled, grid[new GridPoint(1, 4)]);
+
+			List<ShadowData> shadows = GridOrientationUtils.GenerateShadows(grid, 180f, 7.5f);
+			// Its slanted face runs from the cell's top left corner (-2, 2.5) to its bottom right (-1, 1.5).
+			Assert.Contains(shadows, s => s.topLeft == new Vector3(-2f, 2.5f, 0f) && s.topRight == new Vector3(-1f, 1.5f, 0f));
+		}
 	}
 }
