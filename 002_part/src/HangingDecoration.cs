@@ -71,10 +71,11 @@ public class HangingDecoration : Decoration {
 				
 				bool ceiling = grid[new GridPoint(i, j + 1)] == GridSpaceOrientation.None;
 				width1 = IncrementAreaWidth(groundAreas, ceiling && clearArea, i, j, width1, width);
-				// Only ground runs that reach the right edge are added after the loop, so ceiling
-				// runs touching that edge are lost.
 				width2 = IncrementAreaWidth(ceilingAreas, !ceiling && clearArea, i, j, width2, width);
 			}
+
+			// Runs that reach the right edge are closed here, since no free cell ended them.
+			IncrementAreaWidth(ceilingAreas, false, grid.width, j, width2, width);
 
 			if (width1 < width) {
 				continue;
@@ -83,7 +84,7 @@ public class HangingDecoration : Decoration {
 			groundAreas.Add(new GridArea(new GridPoint(grid.width - width1 - 1, j), width1, height));
 		}
 
-		SplitAreas(groundAreas, Mathf.FloorToInt(largestWidth));
+		SplitAreas(groundAreas, Mathf.Max(Mathf.FloorToInt(largestWidth), 1));
 
 		Transform hangingsParent = new GameObject("hangings").transform;
 		

@@ -105,9 +105,9 @@ public class HangingSolidDecoration : Decoration
 			}
 		}
 
-		// Runs longer than twice the widest sprite are cut up so long ledges get several
-		// decorations.
-		SplitAreas(areas, Mathf.FloorToInt(maxAreaWidth) * 2);
+		// Runs longer than twice the widest sprite (at least one unit) are cut up so long ledges
+		// get several decorations.
+		SplitAreas(areas, Mathf.Max(Mathf.FloorToInt(maxAreaWidth), 1) * 2);
 
 		Transform parent = new GameObject("hangingsSolid").transform;
 		Material mat = new Material(Shader.Find("Sprites/Default"));

@@ -104,6 +104,23 @@ namespace Tests.Level
 		}
 
 		[Fact]
+		public void DecorationsOfSpritesNarrowerThanACellHangOnTheLevelsBlocks()
+		{
+			LevelManager m = GameScene.Open(Level3);
+			Sprite small = Sprite.Create(null, new Rect(0f, 0f, 50f, 50f), new Vector2(0.5f, 0.5f));
+			HangingSolidDecoration solid = ScriptableObject.CreateInstance<HangingSolidDecoration>();
+			solid.items = new[] { small };
+			solid.CreateData(m);
+			HangingDecoration hanging = ScriptableObject.CreateInstance<HangingDecoration>();
+			hanging.items = new[] { new HangingDecorationItem { sprite = small } };
+			hanging.CreateData(m);
+
+			Assert.NotEqual(0, GameObject.Find("hangingsSolid").transform.childCount);
+			Assert.NotEqual(0, GameObject.Find("hangings").transform.childCount);
+			Assert.Empty(faults);
+		}
+
+		[Fact]
 		public void AnUnknownLevelIdLogsAWarningAndLoadsNothing()
 		{
 			LevelManager m = GameScene.Open(999);
