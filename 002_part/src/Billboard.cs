@@ -146,6 +146,7 @@ public class Billboard : SaveableObject
 
 		Mesh result = new Mesh();
 		result.CombineMeshes(combines.ToArray(), true, true);
+		Destroy(offMesh);
 		
 		// uv2 is the local x and y of each vertex, so a material can map the whole face in
 		// world-size units.

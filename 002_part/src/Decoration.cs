@@ -12,12 +12,15 @@ public abstract class Decoration : ScriptableObject {
 	public abstract void Clear ();
 
 	/// <summary>
-	/// Uses excludeAndroid alone, with no platform check, so setting it turns the decoration off
-	/// everywhere.
+	/// excludeAndroid turns the decoration off in Android builds only.
 	/// </summary>
 	protected bool shouldCreate {
 		get {
+#if UNITY_ANDROID
 			return !excludeAndroid;
+#else
+			return true;
+#endif
 		}
 	}
 

@@ -114,7 +114,7 @@ public class FenceDecoration : Decoration {
 					segmentWidth = -1;
 				}
 				else {
-					GridArea area = new GridArea(new GridPoint(j - segmentWidth, i), segmentWidth, 1);
+					GridArea area = new GridArea(new GridPoint(j - segmentWidth - 1, i), segmentWidth, 1);
 					poleAreas.Add(area);
 					
 					segmentWidth = -1;

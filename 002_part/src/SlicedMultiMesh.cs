@@ -45,11 +45,13 @@ public class SlicedMultiMesh : MonoBehaviour {
         protected int[] _leftIndices;
 
         protected Mesh _mesh;
+        protected Matrix4x4 _parentToLocal;
 
         public SampledMesh(float t, float b, float l, float r, MeshFilter f, Transform parent)
         {
             Transform ft = f.transform;
             _mesh = f.mesh;
+            _parentToLocal = ft.worldToLocalMatrix * parent.localToWorldMatrix;
 
             _verts = _mesh.vertices;
             _originalVerts = new Vector3[_verts.Length];
@@ -82,9 +84,9 @@ public class SlicedMultiMesh : MonoBehaviour {
                     right.Add(i);
                 }
 
-                // Stores the parent-space position as the original, and SetVerts writes these back
-                // as mesh vertices; this holds only when the child's transform matches the
-                // parent's.
+                // Keeps the parent-space position; SetVerts moves it there and turns it back into
+                // the mesh's local space.
+                _verts[i] = p;
                 _originalVerts[i] = p;
             }
 
@@ -124,8 +126,13 @@ public class SlicedMultiMesh : MonoBehaviour {
                 _verts[j].x = _originalVerts[j].x + rightOffset;
             }
             
-            // Bounds are not recalculated here, unlike SlicedMesh.
-            _mesh.vertices = _verts;
+            Vector3[] localVerts = new Vector3[_verts.Length];
+            for (int i = 0; i < localVerts.Length; i++)
+            {
+                localVerts[i] = _parentToLocal.MultiplyPoint3x4(_verts[i]);
+            }
+            _mesh.vertices = localVerts;
+            _mesh.RecalculateBounds();
         }
     }
 }

@@ -23,6 +23,33 @@ namespace Tests.Rest
 		}
 
 		[Fact]
+		public void ASlicedMultiMeshMovesTheEdgesOfAPlacedChildMeshInItsOwnSpace()
+		{
+			// A 2 x 2 quad placed at (3, 0) in the frame and scaled twice: x 1..5 and y -2..2 there.
+			GameObject frame = new GameObject("Frame");
+			frame.SetActive(false);
+			SlicedMultiMesh sliced = frame.AddComponent<SlicedMultiMesh>();
+			MeshFilter quad = Add<MeshFilter>(sliced, "Quad");
+			quad.transform.localPosition = new Vector3(3f, 0f, 0f);
+			quad.transform.localScale = new Vector3(2f, 2f, 1f);
+			quad.sharedMesh = new Mesh();
+			quad.sharedMesh.vertices = new[] { new Vector3(-1f, -1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, 1f, 0f), new Vector3(1f, 1f, 0f) };
+			sliced.filters = new[] { quad };
+			sliced.top = 1f;
+			sliced.bottom = -1f;
+			sliced.left = 2f;
+			sliced.right = 4f;
+			frame.SetActive(true);
+
+			// The top edge 1 up and the right edge 2 right, in the frame: x 1..7 and y -2..3 there.
+			sliced.SetOffsets(1f, 0f, 0f, 2f);
+			Vector3[] expected = { new Vector3(-1f, -1f, 0f), new Vector3(2f, -1f, 0f), new Vector3(-1f, 1.5f, 0f), new Vector3(2f, 1.5f, 0f) };
+			Vector3[] actual = quad.mesh.vertices;
+			Assert.True(expected.Zip(actual, (e, v) => e == v).All(same => same), string.Join(" ", actual));
+			NoFaults();
+		}
+
+		[Fact]
 		public void PowerupsAreBoughtSelectedAimedAndUsedUp()
 		{
 			LevelManager m = GameScene.Open(3);
