@@ -16,12 +16,12 @@ public class ForceNode : ConstructNode
             return;
         
         if (forceDuration > 0)
-        {
             StartCoroutine(ForceDuration(rb));
+        else
+        {
+            rb.AddForce(force, ForceMode.Impulse);
             base.OnActivated();
         }
-        else
-            rb.AddForce(force, ForceMode.Impulse);
     }
 
     protected IEnumerator ForceDuration(Rigidbody r)
@@ -34,8 +34,7 @@ public class ForceNode : ConstructNode
             r.AddForce(force, ForceMode.Force);
         }
 
-        // This re-enters OnActivated, which starts another ForceDuration, so the force keeps
-        // repeating.
-        OnActivated();
+        // Attached nodes fire once the timed force has ended.
+        base.OnActivated();
     }
 }

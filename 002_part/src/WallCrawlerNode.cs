@@ -26,7 +26,7 @@ public class WallCrawlerNode : ConstructNode
 		{
 			if (distance > 0 && _movedDistance >= distance)
 			{
-				OnActivated();
+				base.OnActivated();
 				yield break;
 			}
 			

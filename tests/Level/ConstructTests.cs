@@ -181,5 +181,64 @@ namespace Tests.Level
 			Assert.Equal(0, Flame.activeFlames);
 			AssertKilled(1);
 		}
+	
+
+		// A body (no gravity) holding a construct node that fires the given nodes, as a scene wires them.
+		static T Node<T>(string name, params ConstructNode[] attached) where T : ConstructNode
+		{
+			GameObject go = new GameObject(name);
+			go.AddComponent<BoxCollider>();
+			go.AddComponent<Rigidbody>().useGravity = false;
+			T node = go.AddComponent<T>();
+			node.attachedNodes = attached;
+			return node;
+		}
+
+		[Fact]
+		public void AForceNodeFiresItsAttachedNodesOnceItsImpulseOrItsTimedForceIsDone()
+		{
+			// A half-second push fires a kick (an impulse), which fires a bump.
+			ForceNode bump = Node<ForceNode>("Bump");
+			bump.force = Vector3.up;
+			ForceNode kick = Node<ForceNode>("Kick", bump);
+			kick.force = Vector3.right;
+			ForceNode push = Node<ForceNode>("Push", kick);
+			push.force = Vector3.right;
+			push.forceDuration = 0.5f;
+			Rigidbody pushed = push.GetComponent<Rigidbody>();
+
+			push.Activate();
+			PlayerLoop.RunSeconds(0.25f);
+			Assert.Equal(Vector3.zero, kick.GetComponent<Rigidbody>().velocity);
+			PlayerLoop.RunSeconds(0.5f);
+			Vector3 pushedBy = pushed.velocity;
+			PlayerLoop.RunSeconds(2f);
+
+			Assert.Equal(pushedBy, pushed.velocity);
+			Assert.Equal(Vector3.right, kick.GetComponent<Rigidbody>().velocity);
+			Assert.Equal(Vector3.up, bump.GetComponent<Rigidbody>().velocity);
+		}
+
+		[Fact]
+		public void AWallCrawlerStopsAfterItsDistanceAndFiresItsAttachedNodes()
+		{
+			new GameObject("Floor").AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 1f);
+			ForceNode bump = Node<ForceNode>("Bump");
+			bump.force = Vector3.up;
+			WallCrawlerNode crawler = Node<WallCrawlerNode>("Crawler", bump);
+			crawler.transform.position = new Vector3(0f, 1f, 0f);
+			crawler.distance = 2f;
+			crawler.moveSpeed = 4f;
+
+			crawler.Activate();
+			PlayerLoop.RunSeconds(1f);
+			Vector3 stop = crawler.transform.position;
+			PlayerLoop.RunSeconds(1f);
+
+			Assert.InRange(stop.x, 2f, 2.1f);
+			Assert.Equal(stop, crawler.transform.position);
+			Assert.Equal(Vector3.up, bump.GetComponent<Rigidbody>().velocity);
+			Assert.Empty(faults);
+		}
 	}
 }
