@@ -71,8 +71,8 @@ public class ForceApplicationNode : ConstructNode
         if (!applyConstantForce || !_activated)
             return;
 
-        // Rigidbodies that are destroyed while still in the list are not removed and stay in this
-        // loop.
+        // Rigidbodies destroyed while inside send no exit, so they are dropped here.
+        _attachedItems.RemoveAll(rb => rb == null);
         for(int i = 0; i < _attachedItems.Count; ++i)
         {
             _attachedItems[i].AddForce(force, ForceMode.Force);
@@ -81,6 +81,7 @@ public class ForceApplicationNode : ConstructNode
 
     protected void ForceImpulse()
     {
+        _attachedItems.RemoveAll(rb => rb == null);
         for (int i = 0; i < _attachedItems.Count; ++i)
         {
             _attachedItems[i].AddForce(force, ForceMode.Impulse);

@@ -43,9 +43,8 @@ public class Platform : MonoBehaviour
 		}
 		set
 		{
-			// Mirrors the width rule, so a 1-wide platform may be up to 6 tall; no mesh table
-			// holds a height-6 entry, so the mesh getter indexes past the end for that size.
-			int newHeight = _width == 1 ? Mathf.Clamp(value, 1, 6) : Mathf.Clamp(value, 1, 5);
+			// At most 5 tall whatever the width, since no mesh table holds a height-6 entry.
+			int newHeight = Mathf.Clamp(value, 1, 5);
 			if(newHeight != _height)
 			{
 				_height = newHeight;

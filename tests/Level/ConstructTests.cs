@@ -240,5 +240,21 @@ namespace Tests.Level
 			Assert.Equal(Vector3.up, bump.GetComponent<Rigidbody>().velocity);
 			Assert.Empty(faults);
 		}
+
+		[Fact]
+		public void APlatformOneWideGrowsToFiveTallAtMost()
+		{
+			// A platform sized in the scene, woken with one mesh per height for width 1.
+			GameObject go = new GameObject("Platform");
+			go.SetActive(false);
+			Platform platform = go.AddComponent<Platform>();
+			platform.meshesWidth1 = Enumerable.Range(1, 5).Select(h => new Mesh()).ToArray();
+			platform.height = 6;
+			go.SetActive(true);
+
+			Assert.Empty(faults);
+			Assert.Same(platform.meshesWidth1[4], go.GetComponent<MeshFilter>().sharedMesh);
+			Assert.Equal(new Vector3(1f, 5f, 4f), go.GetComponent<BoxCollider>().size);
+		}
 	}
 }
