@@ -84,7 +84,7 @@ public class MovingPlatform : RewindableSaveableObject
 
     public override bool destroyed
     {
-        get { return gameObject == null; }
+        get { return this == null; }
     }
 
     public int width
@@ -297,6 +297,8 @@ public class MovingPlatform : RewindableSaveableObject
         _activationCount = _lastTurnActivationCount;
         _moveReference.stop( false );
         _rotateReference.stop( false );
+        // Endless moves and rotations run as coroutines, which are stopped along with the tweens.
+        StopAllCoroutines();
 
         _moveActivated = false;
         _rotateActivated = false;

@@ -11,7 +11,7 @@ public class RewindableNodeCollection : RewindableObject
         get
         {
             // The Unity override of == makes this true once the object is destroyed.
-            return gameObject == null;
+            return this == null;
         }
     }
 

@@ -256,5 +256,32 @@ namespace Tests.Level
 			Assert.Same(platform.meshesWidth1[4], go.GetComponent<MeshFilter>().sharedMesh);
 			Assert.Equal(new Vector3(1f, 5f, 4f), go.GetComponent<BoxCollider>().size);
 		}
+		[Fact]
+		public void AnEndlessMoveStartedByAShotAndRewoundRunsOnceAtItsSpeedWhenShotAgain()
+		{
+			// A platform that a shot sets sliding right, 4 units in 4 s, over and over.
+			MovingPlatform platform = new GameObject("MovingPlatform").AddComponent<MovingPlatform>();
+			platform.moveType = PlatformMoveType.HORIZONTAL;
+			platform.moveAmount = 4;
+			platform.moveSettings = GameScene.Timing(4f, GoKitLite.LoopType.Loop, -1);
+			platform.rotateSettings = GameScene.Timing(1f);
+			platform.bulletActivate = true;
+			platform.fillMeshes = new[] { new Mesh() };
+			platform.leftMesh = platform.rightMesh = platform.leftTrackMesh = platform.rightTrackMesh = platform.middleTrackMesh = new Mesh();
+			platform.sounds = ScriptableObject.CreateInstance<SoundCollection>();
+			platform.sounds.soundEffects = new SoundEffect[0];
+			platform.OnPlay();
+
+			platform.StartTurn();
+			platform.Hit(new BulletHitInfo());
+			PlayerLoop.RunSeconds(1f);
+			platform.Rewind();
+			Assert.Equal(0f, platform.transform.position.x);
+
+			// Shot again it holds still 1.75 s, then slides half a unit in half a second.
+			platform.Hit(new BulletHitInfo());
+			PlayerLoop.RunSeconds(2.25f);
+			Assert.InRange(platform.transform.position.x, 0.4f, 0.6f);
+		}
 	}
 }

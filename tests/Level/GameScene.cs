@@ -176,16 +176,16 @@ namespace Tests.Level
 			return star;
 		}
 
-		// Tween timing as the scene stores it: linear easing, duration, no delay, no loop.
-		static SerializedGoKitSettings Timing(float duration)
+		// Tween timing as the scene stores it: linear easing, duration, no delay, no loop unless given.
+		public static SerializedGoKitSettings Timing(float duration, GoKitLite.LoopType loop = GoKitLite.LoopType.None, int loops = 0)
 		{
 			MemoryStream stream = new MemoryStream();
 			BinaryWriter writer = new BinaryWriter(stream);
 			writer.Write(new byte[] { (byte)EasingFunction.Linear, (byte)EasingType.EaseIn });
 			writer.Write(duration);
 			writer.Write(0f);
-			writer.Write((byte)GoKitLite.LoopType.None);
-			writer.Write(0);
+			writer.Write((byte)loop);
+			writer.Write(loops);
 			stream.Position = 0;
 			return new SerializedGoKitSettings(new BinaryReader(stream));
 		}
