@@ -41,8 +41,7 @@ public class Explosive : MonoBehaviour
                 ZombieCollision z = things[i].GetComponent<ZombieCollision>();
                 if(z)
                 {
-                    // This is parsed as near minus point.normalized, not the normalized offset.
-                    z.Kill(point, (near - point.normalized) * 10f);
+                    z.Kill(point, (near - point).normalized * 10f);
                     continue;
                 }
 

@@ -156,11 +156,16 @@ namespace Tests.Level
 			Assert.Equal(new Vector3(-16f, -11f, 0f), go.transform.position);
 			Assert.Equal(new[] { 6, 9, 14, 18, 25, 29 }, Standing());
 
-			// The next hit blows it: the zombie at x -14 is within its area (3), the one at x -20 not.
+			// The next hit blows it: the zombie at x -14 is within its area (3), the one at x -20 not,
+			// and its body is thrown off to the right, away from the blast, at 10 (and a tenth more as
+			// the ragdoll lets go).
+			Zombie near = ZombieAt(9);
 			GameScene.Drag(1f, go.transform.position);
 			PlayerLoop.RunSeconds(5f);
 			Assert.True(go == null);
 			Assert.Equal(new[] { 6, 14, 18, 25, 29 }, Standing());
+			Vector3 thrown = near.ragdoll.GetComponentsInChildren<Rigidbody>().Select(r => r.velocity).First(v => v != Vector3.zero);
+			Assert.True(thrown.x > 0f && Mathf.Abs(thrown.magnitude - 11f) < 0.01f, thrown.ToString());
 			AssertKilled(1);
 		}
 
