@@ -31,7 +31,8 @@ public class Block : MonoBehaviour
 		ZombieCollision z = c.GetComponent<Collider>().GetComponent<ZombieCollision>();
 		if(!z) return;
 		
-		z.Kill(transform.position, new Vector3(moveDistance, 0, 0));
+		// The block slides into the zombie, so the push points from the block towards it.
+		z.Kill(transform.position, new Vector3(c.transform.position.x < transform.position.x ? -moveDistance : moveDistance, 0, 0));
 	}
 	
 	/// <summary>

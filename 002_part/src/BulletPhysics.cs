@@ -65,10 +65,9 @@ public class BulletPhysics : BulletBase
 		if(Time.timeScale == 0)
 			return;
 		
-		// Shortened by 0.05 so a sweep hit leaves a small gap; dist near zero makes dir very
-		// large.
+		// Shortened by 0.05 so a sweep hit leaves a small gap.
 		float dist = Vector3.Distance(_rigidbody.position, _prevRigidbodyPosition) - 0.05f;
-		Vector3 dir = (_rigidbody.position - _prevRigidbodyPosition) / dist;
+		Vector3 dir = (_rigidbody.position - _prevRigidbodyPosition).normalized;
 		
 		RaycastHit hit;
 		
@@ -79,7 +78,8 @@ public class BulletPhysics : BulletBase
 			
 			if (_rigidbody.SweepTest(dir, out hit, dist))
 			{
-				_rigidbody.position = _prevRigidbodyPosition + dir * hit.distance;
+				// The sweep starts from where the body is now.
+				_rigidbody.position = _rigidbody.position + dir * hit.distance;
 			}
 		}
 

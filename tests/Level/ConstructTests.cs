@@ -288,5 +288,30 @@ namespace Tests.Level
 			PlayerLoop.RunSeconds(2.25f);
 			Assert.InRange(platform.transform.position.x, 0.4f, 0.6f);
 		}
+		[Fact]
+		public void AFastPhysicsBulletWhoseNextStepReachesAWallIsStoppedAgainstItsFace()
+		{
+			Open("Bullet_01");
+			// Behind the level (z 50): a wall whose face is at x 1.5, and a ball (radius 0.5) fired
+			// from x 0 along x at 30.
+			GameObject wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(2f, 0f, 50f);
+			wall.AddComponent<BoxCollider>();
+			GameObject go = new GameObject("Ball");
+			go.AddComponent<SphereCollider>();
+			go.AddComponent<Rigidbody>();
+			BulletPhysics ball = go.AddComponent<BulletPhysics>();
+			ball.trail = new GameObject("Trail").transform;
+			ball.force = 30f;
+			ball.duration = 10f;
+			ball.Fire(new Vector3(-1f, 0f, 50f), Vector3.right, new Bounds(new Vector3(0f, 0f, 50f), Vector3.one * 100f));
+
+			// The engine's step (the stand-in moves no body) takes it 0.6 on, to x 0.6; the sweep over
+			// the next step meets the wall 0.4 further on.
+			go.transform.position = new Vector3(0.6f, 0f, 50f);
+			PlayerLoop.RunSeconds(0.1f);
+
+			Assert.Equal(1f, go.transform.position.x, 3);
+		}
 	}
 }
