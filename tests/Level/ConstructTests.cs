@@ -156,11 +156,16 @@ namespace Tests.Level
 			Assert.Equal(new Vector3(-16f, -11f, 0f), go.transform.position);
 			Assert.Equal(new[] { 6, 9, 14, 18, 25, 29 }, Standing());
 
-			// The next hit blows it: the zombie at x -14 is within its area (3), the one at x -20 not.
+			// The next hit blows it: the zombie at x -14 is within its area (3), the one at x -20 not,
+			// and its body is thrown off to the right, away from the blast, at 10 (and a tenth more as
+			// the ragdoll lets go).
+			Zombie near = ZombieAt(9);
 			GameScene.Drag(1f, go.transform.position);
 			PlayerLoop.RunSeconds(5f);
 			Assert.True(go == null);
 			Assert.Equal(new[] { 6, 14, 18, 25, 29 }, Standing());
+			Vector3 thrown = near.ragdoll.GetComponentsInChildren<Rigidbody>().Select(r => r.velocity).First(v => v != Vector3.zero);
+			Assert.True(thrown.x > 0f && Mathf.Abs(thrown.magnitude - 11f) < 0.01f, thrown.ToString());
 			AssertKilled(1);
 		}
 
@@ -180,6 +185,133 @@ namespace Tests.Level
 
 			Assert.Equal(0, Flame.activeFlames);
 			AssertKilled(1);
+		}
+	
+
+		// A body (no gravity) holding a construct node that fires the given nodes, as a scene wires them.
+		static T Node<T>(string name, params ConstructNode[] attached) where T : ConstructNode
+		{
+			GameObject go = new GameObject(name);
+			go.AddComponent<BoxCollider>();
+			go.AddComponent<Rigidbody>().useGravity = false;
+			T node = go.AddComponent<T>();
+			node.attachedNodes = attached;
+			return node;
+		}
+
+		[Fact]
+		public void AForceNodeFiresItsAttachedNodesOnceItsImpulseOrItsTimedForceIsDone()
+		{
+			// A half-second push fires a kick (an impulse), which fires a bump.
+			ForceNode bump = Node<ForceNode>("Bump");
+			bump.force = Vector3.up;
+			ForceNode kick = Node<ForceNode>("Kick", bump);
+			kick.force = Vector3.right;
+			ForceNode push = Node<ForceNode>("Push", kick);
+			push.force = Vector3.right;
+			push.forceDuration = 0.5f;
+			Rigidbody pushed = push.GetComponent<Rigidbody>();
+
+			push.Activate();
+			PlayerLoop.RunSeconds(0.25f);
+			Assert.Equal(Vector3.zero, kick.GetComponent<Rigidbody>().velocity);
+			PlayerLoop.RunSeconds(0.5f);
+			Vector3 pushedBy = pushed.velocity;
+			PlayerLoop.RunSeconds(2f);
+
+			Assert.Equal(pushedBy, pushed.velocity);
+			Assert.Equal(Vector3.right, kick.GetComponent<Rigidbody>().velocity);
+			Assert.Equal(Vector3.up, bump.GetComponent<Rigidbody>().velocity);
+		}
+
+		[Fact]
+		public void AWallCrawlerStopsAfterItsDistanceAndFiresItsAttachedNodes()
+		{
+			new GameObject("Floor").AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 1f);
+			ForceNode bump = Node<ForceNode>("Bump");
+			bump.force = Vector3.up;
+			WallCrawlerNode crawler = Node<WallCrawlerNode>("Crawler", bump);
+			crawler.transform.position = new Vector3(0f, 1f, 0f);
+			crawler.distance = 2f;
+			crawler.moveSpeed = 4f;
+
+			crawler.Activate();
+			PlayerLoop.RunSeconds(1f);
+			Vector3 stop = crawler.transform.position;
+			PlayerLoop.RunSeconds(1f);
+
+			Assert.InRange(stop.x, 2f, 2.1f);
+			Assert.Equal(stop, crawler.transform.position);
+			Assert.Equal(Vector3.up, bump.GetComponent<Rigidbody>().velocity);
+			Assert.Empty(faults);
+		}
+
+		[Fact]
+		public void APlatformOneWideGrowsToFiveTallAtMost()
+		{
+			// A platform sized in the scene, woken with one mesh per height for width 1.
+			GameObject go = new GameObject("Platform");
+			go.SetActive(false);
+			Platform platform = go.AddComponent<Platform>();
+			platform.meshesWidth1 = Enumerable.Range(1, 5).Select(h => new Mesh()).ToArray();
+			platform.height = 6;
+			go.SetActive(true);
+
+			Assert.Empty(faults);
+			Assert.Same(platform.meshesWidth1[4], go.GetComponent<MeshFilter>().sharedMesh);
+			Assert.Equal(new Vector3(1f, 5f, 4f), go.GetComponent<BoxCollider>().size);
+		}
+		[Fact]
+		public void AnEndlessMoveStartedByAShotAndRewoundRunsOnceAtItsSpeedWhenShotAgain()
+		{
+			// A platform that a shot sets sliding right, 4 units in 4 s, over and over.
+			MovingPlatform platform = new GameObject("MovingPlatform").AddComponent<MovingPlatform>();
+			platform.moveType = PlatformMoveType.HORIZONTAL;
+			platform.moveAmount = 4;
+			platform.moveSettings = GameScene.Timing(4f, GoKitLite.LoopType.Loop, -1);
+			platform.rotateSettings = GameScene.Timing(1f);
+			platform.bulletActivate = true;
+			platform.fillMeshes = new[] { new Mesh() };
+			platform.leftMesh = platform.rightMesh = platform.leftTrackMesh = platform.rightTrackMesh = platform.middleTrackMesh = new Mesh();
+			platform.sounds = ScriptableObject.CreateInstance<SoundCollection>();
+			platform.sounds.soundEffects = new SoundEffect[0];
+			platform.OnPlay();
+
+			platform.StartTurn();
+			platform.Hit(new BulletHitInfo());
+			PlayerLoop.RunSeconds(1f);
+			platform.Rewind();
+			Assert.Equal(0f, platform.transform.position.x);
+
+			// Shot again it holds still 1.75 s, then slides half a unit in half a second.
+			platform.Hit(new BulletHitInfo());
+			PlayerLoop.RunSeconds(2.25f);
+			Assert.InRange(platform.transform.position.x, 0.4f, 0.6f);
+		}
+		[Fact]
+		public void AFastPhysicsBulletWhoseNextStepReachesAWallIsStoppedAgainstItsFace()
+		{
+			Open("Bullet_01");
+			// Behind the level (z 50): a wall whose face is at x 1.5, and a ball (radius 0.5) fired
+			// from x 0 along x at 30.
+			GameObject wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(2f, 0f, 50f);
+			wall.AddComponent<BoxCollider>();
+			GameObject go = new GameObject("Ball");
+			go.AddComponent<SphereCollider>();
+			go.AddComponent<Rigidbody>();
+			BulletPhysics ball = go.AddComponent<BulletPhysics>();
+			ball.trail = new GameObject("Trail").transform;
+			ball.force = 30f;
+			ball.duration = 10f;
+			ball.Fire(new Vector3(-1f, 0f, 50f), Vector3.right, new Bounds(new Vector3(0f, 0f, 50f), Vector3.one * 100f));
+
+			// The engine's step (the stand-in moves no body) takes it 0.6 on, to x 0.6; the sweep over
+			// the next step meets the wall 0.4 further on.
+			go.transform.position = new Vector3(0.6f, 0f, 50f);
+			PlayerLoop.RunSeconds(0.1f);
+
+			Assert.Equal(1f, go.transform.position.x, 3);
 		}
 	}
 }
