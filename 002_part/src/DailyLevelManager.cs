@@ -81,9 +81,8 @@ public static class DailyLevelManager
 		List<LevelInfo> possibles = new List<LevelInfo>(available.Length);
 		int count = 0;
 		// Works through star counts 0, 1, 2 and upward, taking levels at random from the lowest
-		// tier until all three slots are filled. This never ends if fewer than three distinct
-		// levels exist.
-		for (int lv = 0; count < dailyLevels.Length; lv++)
+		// tier until all three slots are filled or every level is taken.
+		for (int lv = 0; count < dailyLevels.Length && count < available.Length; lv++)
 		{
 			for (int i = 0; i < available.Length; ++i) {
 				// Skips levels already picked, so there are no duplicates.
@@ -101,6 +100,11 @@ public static class DailyLevelManager
 				possibles.RemoveAt(index);
 				count++;
 			}
+		}
+		// With fewer levels than slots, the picks repeat to fill the rest.
+		for (int i = count; i < dailyLevels.Length; ++i)
+		{
+			dailyLevels[i] = dailyLevels[i % count];
 		}
 		for (int i = 0; i < dailyLevels.Length; ++i)
 		{

@@ -150,5 +150,17 @@ namespace Tests.Options
 			popup.OnLevelButtonClicked(2);
 			Assert.Equal((DailyLevelManager.dailyLevels[2].levelId, 1), (LevelConfig.levelId, played));
 		}
+
+		[Fact]
+		public void WithOnlyTwoSinglesThePickEndsAndFillsTheThreeSlots()
+		{
+			StartUp.Services();
+			LevelsDirectory directory = _TEMP_Progress.levelsDirectory;
+			LevelInfo[] two = directory.singleLevels.Take(2).ToArray();
+			typeof(LevelsDirectory).GetField("_singleLevels", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(directory, two);
+			Start();
+			Assert.Equal(two, DailyLevelManager.dailyLevels.Distinct().OrderBy(l => l.levelId));
+			Assert.Equal(DailyLevelManager.dailyLevels.Select(l => l.levelId), Saved());
+		}
 	}
 }
