@@ -136,7 +136,8 @@ public class ObfuscatedFile : SaveFile
 			foreach(KeyValuePair<string, string> pair in _stringValues)
 			{
 				bw.Write(pair.Key);
-				bw.Write(pair.Value);
+				// A null string goes out as empty, which its stored hash also matches.
+				bw.Write(pair.Value ?? "");
 			}
 			
 			// write hashes
@@ -326,10 +327,11 @@ public class ObfuscatedFile : SaveFile
 	}
 
 	/// <summary>
-	/// Clear does not set _dirty, so a Save call right after Clear writes nothing.
+	/// Clear sets _dirty, so a Save call right after Clear writes the empty file.
 	/// </summary>
 	public void Clear()
 	{
+		_dirty = true;
 		_loadedInts.Clear();
 		_loadedLongs.Clear();
 		_loadedStrings.Clear();

@@ -82,6 +82,22 @@ namespace Tests.Progress
 			Assert.Equal(new DateTime(2020, 1, 2), read.GetDateTime("lastPlayed", DateTime.MinValue));
 		}
 
+		[Fact]
+		public void AClearedFileSavesEmptyAndANullStringSaves()
+		{
+			var file = new ObfuscatedFile(saveName);
+			file.SetInt("gold_amount", 42);
+			file.Save();
+			file.Clear();
+			file.Save();
+			Assert.Equal(5, new ObfuscatedFile(saveName).GetInt("gold_amount", 5));
+
+			file.SetInt("gold_amount", 7);
+			file.SetString("playerName", null);
+			file.Save();
+			Assert.Equal(7, new ObfuscatedFile(saveName).GetInt("gold_amount", 5));
+		}
+
 		// Index of the stored value that follows a key's hashed name in the file.
 		static int ValueAt(byte[] file, string key)
 		{
