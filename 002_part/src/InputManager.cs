@@ -229,7 +229,7 @@ public class InputWrapper
         // selection are set.
         UpdateClickedCollider();
 				
-		if(touchPhase == TouchPhase.Ended)
+		if(touchPhase == TouchPhase.Ended || touchPhase == TouchPhase.Canceled)
 			EndInput();
 
 		// Touches with no owning camera skip the swipe bookkeeping.

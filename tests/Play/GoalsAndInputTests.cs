@@ -163,6 +163,14 @@ namespace Tests.Play
 			Assert.Equal(-1, first.fingerId);
 			Assert.Equal(InputPhase.HELD, second.inputPhase);
 			Assert.Equal(new Vector2(500f, 100f), second.position);
+
+			// A touch the system cancels frees its wrapper as a lifted one does.
+			PlayerLoop.SetTouches(Touch(9, 500f, TouchPhase.Canceled));
+			PlayerLoop.Step();
+			Assert.Equal(InputPhase.ENDED, second.inputPhase);
+			PlayerLoop.SetTouches(Touch(4, 300f, TouchPhase.Began));
+			PlayerLoop.Step();
+			Assert.Equal((4, -1, InputPhase.NONE), (first.fingerId, second.fingerId, second.inputPhase));
 		}
 
 		static Touch Touch(int finger, float x, TouchPhase phase)
