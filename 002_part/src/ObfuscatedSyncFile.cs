@@ -1,6 +1,7 @@
 using Amazon.CognitoSync.SyncManager;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -81,11 +82,10 @@ public class ObfuscatedSyncFile : SaveFile				                                  
         string value = _dataSet.Get(key); 
         if (value == null) 
             return returnDefault; 
-        // float.Parse and float.ToString use the current culture, so a value written under one
-        // decimal separator may not parse under another.
-        return float.Parse(value); 
+        // Written and parsed in the invariant culture, so every device reads the same value.
+        return float.Parse(value, CultureInfo.InvariantCulture); 
     }
-    public override void                                SetFloat                        (string key, float val)                                 { _dataSet.Put(key, val.ToString()); }
+    public override void                                SetFloat                        (string key, float val)                                 { _dataSet.Put(key, val.ToString(CultureInfo.InvariantCulture)); }
     public override uint                                GetUInt                         (string key, uint returnDefault = 0)                    
     { 
         string value = _dataSet.Get(key); 

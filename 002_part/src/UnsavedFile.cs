@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Settings kept in memory only; Save does nothing, so values are lost with this object.
@@ -62,17 +63,16 @@ public class UnsavedFile : SaveFile {
 	}
 
 	public override float GetFloat(string key, float returnDefault = 0) {
-		// Float text comes from ToString and goes back through Parse, both using the current
-		// culture, so changing the culture between them can make the parse fail.
-		if (_values.ContainsKey(key)) return float.Parse(_values[key]);
+		// Float text is written and parsed in the invariant culture, as the synced file does.
+		if (_values.ContainsKey(key)) return float.Parse(_values[key], CultureInfo.InvariantCulture);
 		return returnDefault;
 	}
 
 	public override void SetFloat(string key, float val) {
 		if (_values.ContainsKey(key)) {
-			_values[key] = val.ToString();
+			_values[key] = val.ToString(CultureInfo.InvariantCulture);
 		} else {
-			_values.Add(key, val.ToString());
+			_values.Add(key, val.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Amazon.CognitoSync.SyncManager;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,6 +65,26 @@ namespace Tests.Social
 			Assert.False(display.conflictWindow.visible);
 			PlayerLoop.RunSeconds(0.5f);
 			Assert.False(display.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ScoresSyncTheSameUnderACommaDecimalSeparator()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				// The other device wrote its score with a period.
+				Server("levelScore_101", "1.2");
+				SocialKit.SignIn("me");
+				Assert.Equal(1.2f, _TEMP_Progress.levelsDirectory.singleLevels[0].score);
+				progress.gold.Give(1);
+				Assert.Equal("1.2", GRCognito.OpenOrCreateDataset(SZ3SavedProgressData.fileName).Get("levelScore_101"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
