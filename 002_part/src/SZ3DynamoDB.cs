@@ -77,7 +77,7 @@ public class DictionaryTypeConverter : IPropertyConverter
 		{
 			sb.Append(kvp.Key);
 			sb.Append(':');
-			sb.Append(kvp.Value);
+			sb.Append(kvp.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			sb.Append(',');
 		}
 		if (sb.Length > 0)
@@ -106,7 +106,7 @@ public class DictionaryTypeConverter : IPropertyConverter
 			if (sp.Length != 2)
 				continue;
 			
-			d.Add(int.Parse(sp[0]), float.Parse(sp[1]));
+			d.Add(int.Parse(sp[0]), float.Parse(sp[1], System.Globalization.CultureInfo.InvariantCulture));
 		}
 
         return d;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Amazon;
 using Amazon.DynamoDBv2;
@@ -131,6 +132,19 @@ namespace Tests.Social
 			Assert.Equal(new Dictionary<int, float> { { 1000000, 0f }, { 0, 1.5f }, { 10101, 1.25f } }, read);
 			Assert.Null(converter.FromEntry(new Primitive { Value = "" }));
 			Assert.Equal("0:1.5,10101:1.25", ((Primitive)converter.ToEntry(new Dictionary<int, float> { { 0, 1.5f }, { 10101, 1.25f } })).Value);
+
+			// A device whose decimal separator is a comma writes and reads the same text.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal("0:1.5,10101:1.25", ((Primitive)converter.ToEntry(new Dictionary<int, float> { { 0, 1.5f }, { 10101, 1.25f } })).Value);
+				Assert.Equal(new Dictionary<int, float> { { 0, 1.5f }, { 10101, 1.25f } }, converter.FromEntry(new Primitive { Value = "0:1.5,10101:1.25" }));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }
