@@ -214,7 +214,7 @@ public class SZ3FacebookUserInfo : SZ3UserInfo
 	/// </summary>
 	public override void RefreshScores()
 	{
-		if ( !SZ3Dynamo.scores.ContainsKey(id) )
+		if ( SZ3Dynamo.scores == null || id == null || !SZ3Dynamo.scores.ContainsKey(id) )
 		{
 			_highestLevel = -1;
 	        return;

@@ -125,6 +125,17 @@ namespace Tests.Social
 		}
 
 		[Fact]
+		public void FriendsScoresArrivingBeforeTheFacebookUserAreRanked()
+		{
+			// Signed in with a friend, before the Facebook layer has delivered the player's own user.
+			int refreshed = 0;
+			SZ3Friends.onFriendsScoresRefreshed += () => refreshed++;
+			SZ3Facebook.facebookFriends.Add(new SZ3FacebookUser("f1"));
+			SocialKit.SignIn("me");
+			Assert.Equal(1, refreshed);
+		}
+
+		[Fact]
 		public void TheScoresConverterSkipsMalformedPairs()
 		{
 			var converter = new DictionaryTypeConverter();
