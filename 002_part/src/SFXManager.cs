@@ -98,6 +98,12 @@ public class SFXManager : MonoBehaviour {
 				return new SoundReference();
 			}
 
+			// The taken source stops its sound, which gives up any limited-sound entry.
+			n.Value.FullStop();
+			if (_limitedAmountSounds.ContainsKey(n.Value.name)) {
+				_limitedAmountSounds.Remove(n.Value.name);
+			}
+
 			_active.Remove(n);
 			_active.AddLast(n);
 		} else {
@@ -119,8 +125,9 @@ public class SFXManager : MonoBehaviour {
 			_limitedAmountSounds.Add(s.name, n.Value);
 		}
 
-		// Looping sounds get no end timer and stay active until stopped.
-		if (!loop) _instance.StartCoroutine(WaitForSoundEnd(n, soundId, s.sound.length));
+		// Looping sounds get no end timer and stay active until stopped. Others end after the delay
+		// and the clip's length at its pitch.
+		if (!loop) _instance.StartCoroutine(WaitForSoundEnd(n, soundId, delay + s.sound.length / Mathf.Abs(pitch)));
 
 		return new SoundReference(soundId, n.Value);
 	}

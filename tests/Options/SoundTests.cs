@@ -36,6 +36,36 @@ namespace Tests.Options
 			Assert.All(Pool(), s => Assert.False(s.isPlaying || s.enabled));
 		}
 
+		[Fact]
+		public void ADelayedOrSlowedSoundPlaysToItsEnd()
+		{
+			SFXManager.Initialize();
+			AudioClip click = Resources.Load<AudioClip>("Sounds/click");
+			SFXManager.PlaySound(new SoundEffect { name = "late", sound = click }, delay: 0.5f);
+			SFXManager.PlaySound(new SoundEffect { name = "slow", sound = click }, pitch: 0.5f);
+			// The 1 s clip ends 1.5 s in when delayed by 0.5 s, 2 s in at half pitch.
+			PlayerLoop.RunSeconds(1.2f);
+			Assert.Equal(2, Pool().Count(s => s.isPlaying));
+			PlayerLoop.RunSeconds(1f);
+			Assert.All(Pool(), s => Assert.False(s.isPlaying || s.enabled));
+		}
+
+		[Fact]
+		public void ALimitedSoundWhoseSourceIsTakenPlaysAgainOnANewSource()
+		{
+			SFXManager.Initialize();
+			AudioClip click = Resources.Load<AudioClip>("Sounds/click");
+			AudioClip armor = Resources.Load<AudioClip>("Sounds/zombie_armor");
+			var limited = new SoundEffect { name = "zombie_armor", sound = armor, limitAmount = true };
+			SFXManager.PlaySound(limited);
+			for (int i = 1; i < SFXManager.maxActiveSounds; i++)
+				SFXManager.PlaySound(new SoundEffect { name = "click" + i, sound = click });
+			// The pool is full: the next sound takes the oldest source, the limited one's.
+			SFXManager.PlaySound(new SoundEffect { name = "shoot", sound = Resources.Load<AudioClip>("Sounds/zombie_shoot") });
+			SFXManager.PlaySound(limited);
+			Assert.Single(Pool(), s => s.isPlaying && s.clip == armor);
+		}
+
 		// The options popup's sound button and the menu's music button, as the player finds them after a restart.
 		static (UISoundButton, UIMuteButton, global::Menu) Options()
 		{
