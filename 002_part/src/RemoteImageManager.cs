@@ -85,6 +85,10 @@ public class RemoteImageManager
             {
                 _ids.Remove(oldId);
             }
+
+            // The released picture is replaced below, so it and its texture are destroyed.
+            Object.Destroy(node.Value.texture);
+            Object.Destroy(node.Value);
         }
         else
         {
@@ -132,7 +136,8 @@ public class RemoteImageManager
         {
             Debug.Log("Error attempting to load image (" + url + "): " + loader.error);
         }
-        else
+        // A node reused for another id meanwhile keeps its new picture.
+        else if (_ids.ContainsKey(id) && _ids[id] == node)
         {
             node.Value.texture.LoadImage(loader.bytes);
         }

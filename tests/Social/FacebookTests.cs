@@ -132,9 +132,14 @@ namespace Tests.Social
 			Assert.Null(images.AddImage("u50", "http://img/50", 50, 50));
 			Assert.Contains("out of space for images!", log);
 
+			Sprite seventh = images.AddImage("u7", "http://img/7", 50, 50);
+			Texture2D seventhTexture = seventh.texture;
 			images.RemoveImage("u7");
 			Sprite fiftieth = images.AddImage("u50", "http://img/50", 50, 50);
 			Assert.NotNull(fiftieth);
+			// The place's old picture is destroyed with its texture.
+			PlayerLoop.Step();
+			Assert.True(seventh == null && seventhTexture == null);
 			Assert.Same(fiftieth, images.AddImage("u50", "http://img/50", 50, 50));
 			Assert.Null(images.AddImage("u7", "http://img/7", 50, 50));
 		}
