@@ -80,6 +80,7 @@ public class LevelUpdater
 			if (version != fileVersion)
 			{
 				Debug.LogWarning("Incorrect version");
+				OnLoadLevelDataFailed();
 				return;
 			}
 			int count = reader.ReadInt32();
