@@ -81,7 +81,7 @@ public class SZ3ConflictProgressData : SZ3ProgressData
             }
             else
             {
-                currentGateLevel = -1;
+                currentGateLevel = Mathf.Max(data.currentGateLevel, currentGateLevel);
             }
         }
 
