@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Amazon;
 using Amazon.DynamoDBv2;
@@ -124,6 +125,17 @@ namespace Tests.Social
 		}
 
 		[Fact]
+		public void FriendsScoresArrivingBeforeTheFacebookUserAreRanked()
+		{
+			// Signed in with a friend, before the Facebook layer has delivered the player's own user.
+			int refreshed = 0;
+			SZ3Friends.onFriendsScoresRefreshed += () => refreshed++;
+			SZ3Facebook.facebookFriends.Add(new SZ3FacebookUser("f1"));
+			SocialKit.SignIn("me");
+			Assert.Equal(1, refreshed);
+		}
+
+		[Fact]
 		public void TheScoresConverterSkipsMalformedPairs()
 		{
 			var converter = new DictionaryTypeConverter();
@@ -131,6 +143,19 @@ namespace Tests.Social
 			Assert.Equal(new Dictionary<int, float> { { 1000000, 0f }, { 0, 1.5f }, { 10101, 1.25f } }, read);
 			Assert.Null(converter.FromEntry(new Primitive { Value = "" }));
 			Assert.Equal("0:1.5,10101:1.25", ((Primitive)converter.ToEntry(new Dictionary<int, float> { { 0, 1.5f }, { 10101, 1.25f } })).Value);
+
+			// A device whose decimal separator is a comma writes and reads the same text.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal("0:1.5,10101:1.25", ((Primitive)converter.ToEntry(new Dictionary<int, float> { { 0, 1.5f }, { 10101, 1.25f } })).Value);
+				Assert.Equal(new Dictionary<int, float> { { 0, 1.5f }, { 10101, 1.25f } }, converter.FromEntry(new Primitive { Value = "0:1.5,10101:1.25" }));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }
