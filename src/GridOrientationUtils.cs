@@ -41,7 +41,7 @@ public class GridOrientationUtils {
 	/// window then starts at (-1, -1), so scan position 0 is off-grid and slot 9 holds -1.
 	/// </summary>
 	public static int[] GetSurroundingIndices (int width, int height, int index) {
-		int oddity = 5;
+		int windowSize = 5;
 		int[] ret = new int[25];
 		
 		int y = index / width;
@@ -51,8 +51,8 @@ public class GridOrientationUtils {
 		int s_y = y - 2;
 		
 		for (int i = 0; i < ret.Length; ++i) {
-			int cur_y = i / oddity;
-			int cur_x = i - cur_y * oddity;
+			int cur_y = i / windowSize;
+			int cur_x = i - cur_y * windowSize;
 			
 			int access_x = s_x + cur_x;
 			int access_y = s_y + cur_y;
@@ -87,7 +87,7 @@ public class GridOrientationUtils {
 		GridSpaceOrientation normVal = NormalOrientation (indices, grid);
 		// Off-grid neighbours count as linked here, so cells on the border keep their non-Special
 		// shape.
-		bool linkModel = OrientationAtIndex(indices[22], grid) != GridSpaceOrientation.None;
+		bool linkBRrel = OrientationAtIndex(indices[22], grid) != GridSpaceOrientation.None;
 		bool linkTLrel = OrientationAtIndex(indices[2], grid) != GridSpaceOrientation.None;
 
 		// Only eight shapes have Special variants. Each swaps to its Special when its one deciding
@@ -102,11 +102,11 @@ public class GridOrientationUtils {
 				return GridSpaceOrientation.Top_Right_Special;
 			break;
 		case GridSpaceOrientation.Bottom_Left:
-			if (!linkModel)
+			if (!linkBRrel)
 				return GridSpaceOrientation.Bottom_Left_Special;
 			break;
 		case GridSpaceOrientation.Bottom_Right:
-			if (!linkModel)
+			if (!linkBRrel)
 				return GridSpaceOrientation.Bottom_Right_Special;
 			break;
 		case GridSpaceOrientation.Top_Surrounded:
@@ -114,15 +114,15 @@ public class GridOrientationUtils {
 				return GridSpaceOrientation.Top_Surrounded_Special;
 			break;
 		case GridSpaceOrientation.Bottom_Surrounded:
-			if (!linkModel)
+			if (!linkBRrel)
 				return GridSpaceOrientation.Bottom_Surrounded_Special;
 			break;
 		case GridSpaceOrientation.Left_Surrounded:
-			if (!linkModel)
+			if (!linkBRrel)
 				return GridSpaceOrientation.Left_Surrounded_Special;
 			break;
 		case GridSpaceOrientation.Right_Surrounded:
-			if (!linkModel)
+			if (!linkBRrel)
 				return GridSpaceOrientation.Right_Surrounded_Special;
 			break;
 		}
@@ -558,7 +558,7 @@ public class GridOrientationUtils {
 			actualAngle += 360f;
 		
 		// construct a diagonal boundary
-		int flipper = grid.height - 1;
+		int lastRow = grid.height - 1;
 		GridSpaceOrientation boundaryType;
 		if (actualAngle < 180f)
 			boundaryType = GridSpaceOrientation.Bottom_Right_Angled;
@@ -567,11 +567,11 @@ public class GridOrientationUtils {
 		
 		// curBoundary is x - y for one diagonal. It runs from -(height - 1) to width - 1, which
 		// covers every diagonal that touches the grid.
-		for (int curBoundary = -flipper; curBoundary < grid.width; ++curBoundary) {
+		for (int curBoundary = -lastRow; curBoundary < grid.width; ++curBoundary) {
 			// bound the x's and y's to inside the "range"
 			int startT = Mathf.Max (-curBoundary, 0);
 			int startX = Mathf.Max (curBoundary, 0);
-			int endX = Mathf.Min (curBoundary + flipper + 1, grid.width);
+			int endX = Mathf.Min (curBoundary + lastRow + 1, grid.width);
 			int curSegment = -1;
 			for (int tempX = startX; tempX <= endX; ++tempX, ++startT) {
 				// endX is one past the last cell on the diagonal and acts as the sentinel that
@@ -615,12 +615,12 @@ public class GridOrientationUtils {
 		
 		// Here curBoundary is x + y, from width + height - 2 down to 0. x falls while y rises, and
 		// endX is exclusive.
-		for (int curBoundary = grid.width + (flipper - 1); curBoundary >= 0; --curBoundary) {
+		for (int curBoundary = grid.width + (lastRow - 1); curBoundary >= 0; --curBoundary) {
 			// l-- r++
 			// bind x and y to stay in bounds for the grid
 			int startT = Mathf.Max (curBoundary - (grid.width - 1), 0);
 			int startX = Mathf.Min (curBoundary, grid.width - 1);
-			int endX = Mathf.Max (curBoundary - flipper - 1, -1);
+			int endX = Mathf.Max (curBoundary - lastRow - 1, -1);
 			int curSegment = -1;
 			for (int tempX = startX; tempX >= endX; --tempX, ++startT) {
 				bool test = tempX != endX;
@@ -737,28 +737,28 @@ public class GridOrientationUtils {
 	/// family, choosing only the full, Horizontal or Vertical form.
 	/// </summary>
 	protected static GridSpaceOrientation AngledOrientation (int[] indices, GridSpaceOrientation[] grid, bool explicitValue) {
-		bool linkModel, linkBLind, linkTRind, linkTLind;
+		bool linkBRind, linkBLind, linkTRind, linkTLind;
 		if (!explicitValue) {
 			GridSpaceOrientation BRind = OrientationAtIndex(indices[17], grid, GridSpaceOrientation.Bottom_Left);
 			GridSpaceOrientation BLind = OrientationAtIndex(indices[11], grid, GridSpaceOrientation.Bottom_Left);
 			GridSpaceOrientation TRind = OrientationAtIndex(indices[13], grid, GridSpaceOrientation.Bottom_Left);
 			GridSpaceOrientation TLind = OrientationAtIndex(indices[7], grid, GridSpaceOrientation.Bottom_Left);
-			linkModel = CheckFilled (BRind); linkBLind = CheckFilled (BLind); linkTRind = CheckFilled (TRind); linkTLind = CheckFilled (TLind);
+			linkBRind = CheckFilled (BRind); linkBLind = CheckFilled (BLind); linkTRind = CheckFilled (TRind); linkTLind = CheckFilled (TLind);
 
 			if (linkTRind) {
-				if (linkTLind && !linkBLind && !linkModel)
+				if (linkTLind && !linkBLind && !linkBRind)
 					return GridSpaceOrientation.Upper_Left_Angled;
 			}
 			if (linkBLind) {
-				if (linkTLind && !linkTRind && !linkModel)
+				if (linkTLind && !linkTRind && !linkBRind)
 					return GridSpaceOrientation.Upper_Right_Angled;
 			}
 			if (linkTRind) {
-				if (linkModel && !linkBLind && !linkTLind)
+				if (linkBRind && !linkBLind && !linkTLind)
 					return GridSpaceOrientation.Bottom_Left_Angled;
 			}
 			if (linkBLind) {
-				if (linkModel && !linkTRind && !linkTLind)
+				if (linkBRind && !linkTRind && !linkTLind)
 					return GridSpaceOrientation.Bottom_Right_Angled;
 			}
 			
@@ -766,7 +766,7 @@ public class GridOrientationUtils {
 			return GridSpaceOrientation.None;
 		}
 
-		linkModel = OrientationAtIndex(indices[17], grid, GridSpaceOrientation.Bottom_Left) != GridSpaceOrientation.None;
+		linkBRind = OrientationAtIndex(indices[17], grid, GridSpaceOrientation.Bottom_Left) != GridSpaceOrientation.None;
 		linkBLind = OrientationAtIndex(indices[11], grid, GridSpaceOrientation.Bottom_Left) != GridSpaceOrientation.None;
 		linkTRind = OrientationAtIndex(indices[13], grid, GridSpaceOrientation.Bottom_Left) != GridSpaceOrientation.None;
 		linkTLind = OrientationAtIndex(indices[7], grid, GridSpaceOrientation.Bottom_Left) != GridSpaceOrientation.None;
@@ -801,24 +801,24 @@ public class GridOrientationUtils {
 		case GridSpaceOrientation.Bottom_Left_Angled_Vertical:
 		case GridSpaceOrientation.Bottom_Left_Angled_Horizontal:
 			if (linkTRind) {
-				if (linkModel)
+				if (linkBRind)
 					return GridSpaceOrientation.Bottom_Left_Angled;
 				else
 					return GridSpaceOrientation.Bottom_Left_Angled_Horizontal;
 			}
-			else if (linkModel)
+			else if (linkBRind)
 				return GridSpaceOrientation.Bottom_Left_Angled_Vertical;
 			break;
 		case GridSpaceOrientation.Bottom_Right_Angled:
 		case GridSpaceOrientation.Bottom_Right_Angled_Vertical:
 		case GridSpaceOrientation.Bottom_Right_Angled_Horizontal:
 			if (linkBLind) {
-				if (linkModel)
+				if (linkBRind)
 					return GridSpaceOrientation.Bottom_Right_Angled;
 				else
 					return GridSpaceOrientation.Bottom_Right_Angled_Horizontal;
 			}
-			else if (linkModel)
+			else if (linkBRind)
 				return GridSpaceOrientation.Bottom_Right_Angled_Vertical;
 			break;
 		}

@@ -150,16 +150,16 @@ public class WindowDecoration : Decoration {
 			
 			int numItems = currentPlatform.width / 7;
 			float extras = currentPlatform.width - numItems * 7;
-			Vector3 egg = GridUtils.PositionAtPoint(grid.width, grid.height, currentPlatform.start, 1.0f);
-			egg.x += 3f + extras * 0.5f;
-			egg.y += 4f;
-			egg.z = 9.5f;
+			Vector3 windowStart = GridUtils.PositionAtPoint(grid.width, grid.height, currentPlatform.start, 1.0f);
+			windowStart.x += 3f + extras * 0.5f;
+			windowStart.y += 4f;
+			windowStart.z = 9.5f;
 			
 			for (j = 0; j < numItems; j++) {
 				// Each slot has a 1 in 5 chance of staying empty.
 				if (Random.Range(0, 5) != 0) {
 					Transform other = (Transform)Object.Instantiate(this.windowPrefabs[Random.Range(0, this.windowPrefabs.Length)]);
-					other.position = egg + new Vector3(j * 7, 0, 0);
+					other.position = windowStart + new Vector3(j * 7, 0, 0);
 					other.parent = windowParent;
 				}
 			}

@@ -98,9 +98,9 @@ public class ZombieFire : MonoBehaviour {
 				}
 
 				GameObject nodeGo = new GameObject("fireNode_" + joint.jointName);
-				ZombieFireNode digit = nodeGo.AddComponent<ZombieFireNode>();
-				digit.CreateNode(joint, organizedJoints[joint.jointName].transform, c, zCollider);
-				_fireNodes.Add(digit);
+				ZombieFireNode fireNode = nodeGo.AddComponent<ZombieFireNode>();
+				fireNode.CreateNode(joint, organizedJoints[joint.jointName].transform, c, zCollider);
+				_fireNodes.Add(fireNode);
 			}
 		}
 

@@ -208,8 +208,8 @@ public class ZombieRagdollSection : MonoBehaviour
 
         _hitRigidbody.AddForceAtPosition(force, _hitPoint, ForceMode.VelocityChange);
 
-        Transform fire = _hitRigidbody.transform;
-        BloodEffect.CreateBlood(fire, fire.InverseTransformPoint(_hitPoint), force.normalized, c);
+        Transform hitTransform = _hitRigidbody.transform;
+        BloodEffect.CreateBlood(hitTransform, hitTransform.InverseTransformPoint(_hitPoint), force.normalized, c);
     }
 
     public void Reassemble(Dictionary<string, ZombieJoint> joints, Action callback)
