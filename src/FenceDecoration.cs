@@ -23,10 +23,9 @@ public class FenceDecoration : Decoration {
 			GridPoint start = GridUtils.PointAtPosition(grid.width, grid.height, passthrough[i].transform.position - new Vector3(passthrough[i].width * 0.5f - 0.5f, 0f, 0f), false, 1f);
 
 			for (int j = 0; j < passthrough[i].width; j++) {
-				// y is the column index here, and x in the wall loop is the row.
-				int y = start.x + j;
+				int x = start.x + j;
 
-				if (y >= grid.width || y < 0) {
+				if (x >= grid.width || x < 0) {
 					continue;
 				}
 
@@ -34,7 +33,7 @@ public class FenceDecoration : Decoration {
 					continue;
 				}
 
-				occupied[y][start.y] = true;
+				occupied[x][start.y] = true;
 			}
 		}
 
@@ -43,20 +42,20 @@ public class FenceDecoration : Decoration {
 			GridPoint start = GridUtils.PointAtPosition(grid.width, grid.height, walls[i].transform.position - new Vector3(walls[i].width * 0.5f - 0.5f, walls[i].height * 0.5f - 0.5f, 0f), false, 1f);
 
 			for (int j = 0; j < walls[i].width; j++) {
-				int y = start.x + j;
+				int x = start.x + j;
 
 				for (int k = 0; k < walls[i].height; k++) {
-					int x = start.y + k;
+					int y = start.y + k;
 
-					if (y >= grid.width || y < 0) {
+					if (x >= grid.width || x < 0) {
 						continue;
 					}
 					
-					if (x >= grid.height || x < 0) {
+					if (y >= grid.height || y < 0) {
 						continue;
 					}
 					
-					occupied[y][x] = true;
+					occupied[x][y] = true;
 				}
 			}
 		}

@@ -175,10 +175,10 @@ public class LevelInfo
 			UpdateLevelData(d);
 
 			// The prefab table holds at most 255 entries because its count is a single byte.
-			int count1 = reader.ReadByte();
-			SaveableObject[] loaded = new SaveableObject[count1];
+			int prefabCount = reader.ReadByte();
+			SaveableObject[] loaded = new SaveableObject[prefabCount];
 
-			for (int i = 0; i < count1; i++)
+			for (int i = 0; i < prefabCount; i++)
 			{
 				loaded[i] = (Resources.Load("Constructs/" + reader.ReadString()) as GameObject).GetComponent<SaveableObject>();
 			}
@@ -195,10 +195,10 @@ public class LevelInfo
 				}
 			}
 
-			int count2 = reader.ReadUInt16();
-			dataInstances = new SaveableObject[count2];
+			int objectCount = reader.ReadUInt16();
+			dataInstances = new SaveableObject[objectCount];
 
-			for (int i = 0; i < count2; i++)
+			for (int i = 0; i < objectCount; i++)
 			{
 				byte prefabIndex = reader.ReadByte();
 				byte checksum = reader.ReadByte();

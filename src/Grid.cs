@@ -479,10 +479,9 @@ public class Grid
     public void RemoveSections(int[] sections, int sectionWidth)
     {
         int fullSections = _width / sectionWidth;
-        // This is the new width in columns, not a section count. Example: a width of 48, a section
-        // width of 16 and one removed section give 32.
-        int newFullSections = _width - sectionWidth * sections.Length;
-        GridSpaceOrientation[] newGridSpaces = new GridSpaceOrientation[newFullSections * _height];
+        // Example: a width of 48, a section width of 16 and one removed section give 32.
+        int newWidth = _width - sectionWidth * sections.Length;
+        GridSpaceOrientation[] newGridSpaces = new GridSpaceOrientation[newWidth * _height];
         int newCounter = 0;
         // Only full sections are copied, so leftover columns past the last full section are
         // dropped.
@@ -498,13 +497,13 @@ public class Grid
                 for (int k=0;k<_height;k++)
                 {
                     int oldIndex = GridUtils.PointToIndex(_width, _height, new GridPoint(p, k));
-                    int newIndex = GridUtils.PointToIndex(newFullSections, _height, new GridPoint(np, k));
+                    int newIndex = GridUtils.PointToIndex(newWidth, _height, new GridPoint(np, k));
                     newGridSpaces[newIndex] = _gridSpaces[oldIndex];
                 }
             }
             newCounter++;
         }
-        _width = newFullSections;
+        _width = newWidth;
         _gridSpaces = newGridSpaces;
     }
 

@@ -50,8 +50,8 @@ public class HangingDecoration : Decoration {
 		List<GridArea> ceilingAreas = new List<GridArea>(30);
 		// Starting at row height keeps the scan below each cell inside the grid.
 		for (int j = height; j < grid.height - 1; j++) {
-			int width1 = -1;
-			int width2 = -1;
+			int groundWidth = -1;
+			int ceilingWidth = -1;
 
 			for (int i = 0; i < grid.width; i++) {
 				bool clearArea = true;
@@ -69,19 +69,19 @@ public class HangingDecoration : Decoration {
 					}
 				}
 				
-				bool ceiling = grid[new GridPoint(i, j + 1)] == GridSpaceOrientation.None;
-				width1 = IncrementAreaWidth(groundAreas, ceiling && clearArea, i, j, width1, width);
-				width2 = IncrementAreaWidth(ceilingAreas, !ceiling && clearArea, i, j, width2, width);
+				bool ground = grid[new GridPoint(i, j + 1)] == GridSpaceOrientation.None;
+				groundWidth = IncrementAreaWidth(groundAreas, ground && clearArea, i, j, groundWidth, width);
+				ceilingWidth = IncrementAreaWidth(ceilingAreas, !ground && clearArea, i, j, ceilingWidth, width);
 			}
 
 			// Runs that reach the right edge are closed here, since no free cell ended them.
-			IncrementAreaWidth(ceilingAreas, false, grid.width, j, width2, width);
+			IncrementAreaWidth(ceilingAreas, false, grid.width, j, ceilingWidth, width);
 
-			if (width1 < width) {
+			if (groundWidth < width) {
 				continue;
 			}
 			
-			groundAreas.Add(new GridArea(new GridPoint(grid.width - width1 - 1, j), width1, height));
+			groundAreas.Add(new GridArea(new GridPoint(grid.width - groundWidth - 1, j), groundWidth, height));
 		}
 
 		SplitAreas(groundAreas, Mathf.Max(Mathf.FloorToInt(largestWidth), 1));

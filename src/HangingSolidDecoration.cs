@@ -24,7 +24,7 @@ public class HangingSolidDecoration : Decoration
 
 		float minWidth = float.MaxValue;
 		float minHeight = float.MaxValue;
-		float maxAreaWidth = 0f;
+		float largestWidth = 0f;
 
 		for (int i = 0; i < items.Length; i++)
 		{
@@ -33,7 +33,7 @@ public class HangingSolidDecoration : Decoration
 
 			minWidth = Mathf.Min(w, minWidth);
 			minHeight = Mathf.Min(h, minHeight);
-			maxAreaWidth = Mathf.Max(w, maxAreaWidth);
+			largestWidth = Mathf.Max(w, largestWidth);
 		}
 
 		int minWidthInt = Mathf.FloorToInt(minWidth);
@@ -107,7 +107,7 @@ public class HangingSolidDecoration : Decoration
 
 		// Runs longer than twice the widest sprite (at least one unit) are cut up so long ledges
 		// get several decorations.
-		SplitAreas(areas, Mathf.Max(Mathf.FloorToInt(maxAreaWidth), 1) * 2);
+		SplitAreas(areas, Mathf.Max(Mathf.FloorToInt(largestWidth), 1) * 2);
 
 		Transform parent = new GameObject("hangingsSolid").transform;
 		Material mat = new Material(Shader.Find("Sprites/Default"));

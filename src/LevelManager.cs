@@ -1006,11 +1006,11 @@ public class LevelManager : MonoBehaviour {
 	protected void FinishGame( bool quit ) {
 		// Share of the shots used, from 0 to 1. This divides by totalShots, so it relies on the
 		// path giving at least one shot.
-		float fooCompletion = 1.0f - (float)shotsRemaining / totalShots;
+		float levelCompletion = 1.0f - (float)shotsRemaining / totalShots;
 		bool victory = true;
 
 		float completion;
-		float foo95;
+		float fooCompletion;
 		float unbiasedCompletion;
 
 		if( !singleScreen ) {
@@ -1028,11 +1028,11 @@ public class LevelManager : MonoBehaviour {
 
 			completion = totalCount / totalNeeded;
 			unbiasedCompletion = rawTotalCount / totalNeeded;
-			foo95 = capNeeded / totalNeeded;
+			fooCompletion = capNeeded / totalNeeded;
 		} else {
 			victory = _orderedZombies.Count == 0;
 			if( victory ) {
-				fooCompletion = 1;
+				levelCompletion = 1;
 				// In single-screen levels every leftover shot adds a full point above 1, so
 				// clearing the board with one shot left scores 2 and reaches the default
 				// three-star mark of 1.25.
@@ -1041,7 +1041,7 @@ public class LevelManager : MonoBehaviour {
 				completion = 0;
 			}
 			unbiasedCompletion = completion;
-			foo95 = Mathf.Clamp( completion, 0, 1 );
+			fooCompletion = Mathf.Clamp( completion, 0, 1 );
 		}
 
 		int stars = 0;
@@ -1063,7 +1063,7 @@ public class LevelManager : MonoBehaviour {
 			DisableGameLogic();
 		}
 
-		LogLevelEvent( fooCompletion, completion, foo95, unbiasedCompletion, stars, quit );
+		LogLevelEvent( levelCompletion, completion, fooCompletion, unbiasedCompletion, stars, quit );
 	}
 	
 	/// <summary>

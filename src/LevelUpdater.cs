@@ -102,9 +102,9 @@ public class LevelUpdater
 		{
 			writer.Write(fileVersion);
 			writer.Write(_levelData.Count);
-			foreach (var data2 in _levelData.Values)
+			foreach (var entry in _levelData.Values)
 			{
-				data2.WriteData(writer);
+				entry.WriteData(writer);
 			}
 			writer.Close();
 		}

@@ -42,14 +42,14 @@ public class SZ3ConflictProgressData : SZ3ProgressData
             levels[i].score = _file.GetFloat(levelScoreKey + levels[i].levelId, 0);
         }
         
-        LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.singleLevels;
-        for (int i = 0; i < levels2.Length; i++)
+        LevelInfo[] singleLevels = _TEMP_Progress.levelsDirectory.singleLevels;
+        for (int i = 0; i < singleLevels.Length; i++)
         {
-            if (levels2[i].levelId < 0)
+            if (singleLevels[i].levelId < 0)
             {
                 continue;
             }
-            levels2[i].score = _file.GetFloat(levelScoreKey + levels2[i].levelId, 0);
+            singleLevels[i].score = _file.GetFloat(levelScoreKey + singleLevels[i].levelId, 0);
         }
         
         bool levelGreater = false;

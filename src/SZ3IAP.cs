@@ -52,13 +52,13 @@ public class SZ3IAP
             IAPItem realItem = item as IAPItem;
             if (realItem != null)
             {
-                string str = Language.Get("PURCHASE_COMPLETE");
-                string str2 = Language.Get("GOLD_ADDED");
-                string str3 = Language.Get("CONTINUE");
+                string title = Language.Get("PURCHASE_COMPLETE");
+                string message = Language.Get("GOLD_ADDED");
+                string button = Language.Get("CONTINUE");
                 SZ3Analytics.PurchaseEvent(item.amount, realItem.productIdentifier,
 					decimal.Parse(realItem.price), realItem.currencyCode,
 					receipt, signature, transactionID, iapPath);
-                EtceteraAndroid.showAlert(str, str2, str3);
+                EtceteraAndroid.showAlert(title, message, button);
             }
         }
         

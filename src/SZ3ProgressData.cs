@@ -303,14 +303,14 @@ public class SZ3SavedProgressData : SZ3ProgressData
                 levels[i].score = file.GetFloat(levelScoreKey + levels[i].levelId, 0);
             }
 
-            LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.singleLevels;
-            for (int i = 0; i < levels2.Length; i++)
+            LevelInfo[] singleLevels = _TEMP_Progress.levelsDirectory.singleLevels;
+            for (int i = 0; i < singleLevels.Length; i++)
             {
-                if (levels2[i].levelId < 0)
+                if (singleLevels[i].levelId < 0)
                 {
                     continue;
                 }
-                levels2[i].score = file.GetFloat(levelScoreKey + levels2[i].levelId, 0);
+                singleLevels[i].score = file.GetFloat(levelScoreKey + singleLevels[i].levelId, 0);
             }
         }
     }
@@ -335,14 +335,14 @@ public class SZ3SavedProgressData : SZ3ProgressData
                 file.SetFloat(levelScoreKey + levels[i].levelId, levels[i].score);
             }
 
-            LevelInfo[] levels2 = _TEMP_Progress.levelsDirectory.singleLevels;
-            for (int i = 0; i < levels2.Length; i++)
+            LevelInfo[] singleLevels = _TEMP_Progress.levelsDirectory.singleLevels;
+            for (int i = 0; i < singleLevels.Length; i++)
             {
-                if (levels2[i].levelId < 0)
+                if (singleLevels[i].levelId < 0)
                 {
                     continue;
                 }
-                file.SetFloat(levelScoreKey + levels2[i].levelId, levels2[i].score);
+                file.SetFloat(levelScoreKey + singleLevels[i].levelId, singleLevels[i].score);
             }
         }
     }

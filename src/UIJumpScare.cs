@@ -118,14 +118,14 @@ public class UIJumpScare : MonoBehaviour {
 
 		scream.Play();
 
-		Transform transform = scareImage.transform;
-		Vector3 position = transform.position;
+		Transform scareTransform = scareImage.transform;
+		Vector3 position = scareTransform.position;
 
 		float endTime = Time.realtimeSinceStartup + 0.75f;
 
 		while (Time.realtimeSinceStartup < endTime) {
 			// Shakes the image up to 10 units around its start position for 0.75 s.
-			transform.position = position + new Vector3(Random.Range(-10, 10), Random.Range(-10, 10), 0);
+			scareTransform.position = position + new Vector3(Random.Range(-10, 10), Random.Range(-10, 10), 0);
 			
 			yield return null;
 		}
