@@ -58,7 +58,7 @@ public class Background : MonoBehaviour {
 		};
 
 		// A copy is made, so offset changes never touch the shared material asset.
-		_material = (Material)Instantiate(mat);
+		_material = Instantiate(mat);
 
 		MeshFilter mf = gameObject.AddComponent<MeshFilter>();
 		mf.sharedMesh = mesh;

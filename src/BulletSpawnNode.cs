@@ -40,7 +40,7 @@ public class BulletSpawnNode : BulletNode
         Vector3 spawnDir = start;
         for (int i = 0; i < spawnCount; ++i)
         {
-            Bullet newBullet = GameObject.Instantiate(bulletPrefab) as Bullet;
+            Bullet newBullet = GameObject.Instantiate(bulletPrefab);
 			newBullet.Fire(pos, spawnDir, bullet.levelBounds, null);
             // Each next bullet is rotated by spread degrees in the XY plane; z is dropped.
             spawnDir = new Vector3(spawnDir.x * cos - spawnDir.y * sin, spawnDir.x * sin + spawnDir.y * cos, 0.0f);

@@ -106,7 +106,7 @@ public class Character : MonoBehaviour {
 		float fadeAmount = 1f/_lasers.Length;
 		
 		for (int i = 0; i < _lasers.Length; i++) {
-			_lasers[i] = (LineRenderer)Instantiate(laserPrefab);
+			_lasers[i] = Instantiate(laserPrefab);
 			laserMaterials[i] = _lasers[i].material;
 			// Alpha steps down by one segment per reflection: with 2 reflections (3 lasers) the
 			// segments run 1 to 0.67, 0.67 to 0.33, and 0.33 to 0.
@@ -270,7 +270,7 @@ public class Character : MonoBehaviour {
 		
 		firing = false;
 		
-		Bullet b = (Bullet)Instantiate(bulletPrefab);
+		Bullet b = Instantiate(bulletPrefab);
 		_manager.FireBullet (b);
 		b.Fire (firePos, dir, GridUtils.GetGridBounds(_manager.grid.width, _manager.grid.height), _drawer);
 		

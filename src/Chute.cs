@@ -34,10 +34,10 @@ public class Chute : MonoBehaviour
 		for (int i = 0; i < count; ++i) {
 			Transform p;
 			if (i > 0) {
-				p = (Transform)Instantiate(chutePiece);
+				p = Instantiate(chutePiece);
 			}
 			else {
-				p = (Transform)Instantiate(chuteTopPiece);
+				p = Instantiate(chuteTopPiece);
 			}
 			p.parent = _transform;
 			p.localPosition = new Vector3(0, -(i + 1) * 2, -7);

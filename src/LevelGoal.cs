@@ -209,7 +209,7 @@ public class LevelGoalPuppySettings : LevelGoalSettings
 	{
 		Vector3 position = Vector3.Lerp(segment.start, segment.end, Random.Range(0f, 1f)) - new Vector3(0f, 1f, 0f);
 
-		LevelGoalItem settingItem = Instantiate(item, position, Quaternion.identity) as LevelGoalItem;
+		LevelGoalItem settingItem = Instantiate(item, position, Quaternion.identity);
 		settingItem.name = item.name;
 		settingItem.Spawn(m);
 		return settingItem;

@@ -304,7 +304,7 @@ public class LevelManager : MonoBehaviour {
 	}
 	
 	protected void DoInitialize( int startingArea ) {
-		character = (Character)Instantiate( characterPrefab );
+		character = Instantiate( characterPrefab );
 		LevelBaseSettings settings = spawnManager.settings;
 		Vector3 firingPoint = pathPoints[0].position;
 		character.transform.position = firingPoint - new Vector3( 0, 0.5f * settings.scale );

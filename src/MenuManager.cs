@@ -107,7 +107,7 @@ public class LevelSpawns
 				Vector3 p = GridUtils.PositionAtIndex(w, h, indices[i], s);
 				// Markers sit half a cell below the cell centre.
 				p -= new Vector3(0, 0.5f * s, 0);
-				markers.Add(GameObject.Instantiate(m, p, Quaternion.identity) as SpawnMarker);
+				markers.Add(GameObject.Instantiate(m, p, Quaternion.identity));
 			}
 		}
 		

@@ -201,7 +201,7 @@ public class ObjectRecycler
 	RecycleableObject AddNew()
 	{
 		// instantiate
-		RecycleableObject o = UnityEngine.Object.Instantiate(prefabObject) as RecycleableObject;
+		RecycleableObject o = UnityEngine.Object.Instantiate(prefabObject);
 
 		// track it and init it
 		LinkedListNode<RecycleableObject> n = new LinkedListNode<RecycleableObject>(o);

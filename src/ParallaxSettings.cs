@@ -60,7 +60,7 @@ public class ParallaxSettings : ScriptableObject {
 			
 			//create the object
 			
-			Transform nw = (Transform)Transform.Instantiate(this.parallaxObjects[rand]);
+			Transform nw = Transform.Instantiate(this.parallaxObjects[rand]);
 			nw.parent = par;
 			
 			//correct position

@@ -291,7 +291,7 @@ public class PlayerMovePath
 				// equal to the rise in whole units.
 				if(_points[i + 1].position.y > _points[i].position.y)
 				{
-					Ladder l = (UnityEngine.Object.Instantiate(ladder, _points[i].position - new Vector3(0f, 1f, 0f), Quaternion.identity) as Ladder);
+					Ladder l = UnityEngine.Object.Instantiate(ladder, _points[i].position - new Vector3(0f, 1f, 0f), Quaternion.identity);
 					l.height = Mathf.RoundToInt(_points[i + 1].position.y - _points[i].position.y);
 					l.Create();
 					full[i] = new SelectedPlayerPathMovePoint(_points[i].position, PlayerPointType.CLIMB);
@@ -312,7 +312,7 @@ public class PlayerMovePath
 					// past the drop.
 					if(Mathf.Abs(_points[i].position.y - _points[i + 1].position.y - hit.distance) > 1f)
 					{
-						Chute c = (UnityEngine.Object.Instantiate(chute, _points[i].position + new Vector3(0f, 1f, 0f), Quaternion.identity) as Chute);
+						Chute c = UnityEngine.Object.Instantiate(chute, _points[i].position + new Vector3(0f, 1f, 0f), Quaternion.identity);
 						c.height = Mathf.RoundToInt(_points[i].position.y - _points[i + 1].position.y) + 2;
 						c.Create();
 
@@ -1022,7 +1022,7 @@ public class PlayerPath
 				if(spawnBlockade)
 				{
 					Vector3 pos = full[i].position - new Vector3(0f, 1f, 0f);
-					FirePoint f = (UnityEngine.Object.Instantiate(firePoint, pos, Quaternion.identity) as FirePoint);
+					FirePoint f = UnityEngine.Object.Instantiate(firePoint, pos, Quaternion.identity);
 					f.SetShots(full[i].shots);
 					full[i].firingPoint = f;
 				}
@@ -1036,7 +1036,7 @@ public class PlayerPath
 		{
 			if(spawnBlockade)
 			{
-				FirePoint f = (UnityEngine.Object.Instantiate(firePoint, p, Quaternion.identity) as FirePoint);
+				FirePoint f = UnityEngine.Object.Instantiate(firePoint, p, Quaternion.identity);
 				f.SetShots(full[full.Length - 1].shots);
 				full[full.Length - 1].firingPoint = f;
 			}

@@ -49,7 +49,7 @@ public class SelectablePowerupExplosive : SelectablePowerup {
 
 		//create the indicator
 		
-		this._indicator = (Transform)Transform.Instantiate(this.indicatorPrefab);
+		this._indicator = Transform.Instantiate(this.indicatorPrefab);
 		// The indicator is parked far off screen while not aiming instead of being hidden.
 		this._indicator.position = new Vector3(1000f, 1000f, 1000f);
 	}

@@ -117,7 +117,7 @@ public class UILevelButton : MonoBehaviour, IPointerClickHandler
             }
             else
             {
-                _levelUnlock = (UILevelButtonUnlock)Instantiate(unlockPrefab);
+                _levelUnlock = Instantiate(unlockPrefab);
                 _levelUnlock.transform.position = transform.position;
                 _levelUnlock.transform.SetParent(transform.parent);
                 _levelUnlock.transform.localScale = Vector3.one;
@@ -181,7 +181,7 @@ public class UILevelButton : MonoBehaviour, IPointerClickHandler
             return;
         }
 
-        _spiral = (Transform)Instantiate(spiralPrefab);
+        _spiral = Instantiate(spiralPrefab);
         _spiral.position = transform.position;
         _spiral.SetParent(transform.parent);
         _spiral.localScale = Vector3.one;

@@ -36,7 +36,7 @@ public class UILevelInfo : UIPopup
         _backgroundImage = GetComponent<Image>();
         // A per-instance copy of the material, so that setting matrices and textures does not
         // change the shared asset.
-        _backgroundImageMaterial = (Material)Instantiate(_backgroundImage.material);
+        _backgroundImageMaterial = Instantiate(_backgroundImage.material);
         _backgroundImage.material = _backgroundImageMaterial;
         
         GRFacebook.onLoggedIn += RefreshButtons;

@@ -36,7 +36,7 @@ public class LevelPathSegment
         {
             if(points[i].type == LevelPathSegmentPointType.LEVEL)
             {
-                UILevelButton levelButton = (UILevelButton)Object.Instantiate(button);
+                UILevelButton levelButton = Object.Instantiate(button);
                 levelButton.transform.SetParent(parent, false);
                 levelButton.transform.localPosition = points[i].position;
                 levelButton.Initialize(manager, lvl);
@@ -44,7 +44,7 @@ public class LevelPathSegment
             }
             else
             {
-                UIGateButton gate = (UIGateButton)Object.Instantiate(gateButton);
+                UIGateButton gate = Object.Instantiate(gateButton);
                 gate.transform.SetParent(parent, false);
                 gate.transform.localPosition = points[i].position;
                 gate.Initialize(manager, lvl);

@@ -158,7 +158,7 @@ public class WindowDecoration : Decoration {
 			for (j = 0; j < numItems; j++) {
 				// Each slot has a 1 in 5 chance of staying empty.
 				if (Random.Range(0, 5) != 0) {
-					Transform other = (Transform)Object.Instantiate(this.windowPrefabs[Random.Range(0, this.windowPrefabs.Length)]);
+					Transform other = Object.Instantiate(this.windowPrefabs[Random.Range(0, this.windowPrefabs.Length)]);
 					other.position = windowStart + new Vector3(j * 7, 0, 0);
 					other.parent = windowParent;
 				}

@@ -599,7 +599,7 @@ public class Zombie : MonoBehaviour {
 	}
 
 	protected void CreateRagdoll() {
-		ragdoll = (ZombieRagdoll)Instantiate(ragdollPrefab);
+		ragdoll = Instantiate(ragdollPrefab);
 		ragdoll.transform.position = _transform.position;
 		ragdoll.gameObject.SetActive(false);
 	}

@@ -93,7 +93,7 @@ public class ZombieCollectionSpawner
 			random -= _weights[i];
 			if ( random >= 0 )
 				continue;
-			zombie = (Zombie)GameObject.Instantiate( _collection.zombies[i] );
+			zombie = GameObject.Instantiate( _collection.zombies[i] );
 			break;
 		}
 		
