@@ -30,10 +30,9 @@ public static class ChurnReward
 			return 0;
 		}
 		
-		string nextRewardString = nextRewardTimeKey;
 		// With no stored time the default is DateTime.MinValue, so the reward is due at once. The
 		// string is parsed with the current culture, the same way it was written.
-		System.DateTime nextReward = System.DateTime.Parse (PlayerPrefs.GetString (nextRewardString, System.DateTime.MinValue.ToString ()));
+		System.DateTime nextReward = System.DateTime.Parse (PlayerPrefs.GetString (nextRewardTimeKey, System.DateTime.MinValue.ToString ()));
 		if (System.DateTime.UtcNow < nextReward) {
 			return 0;
 		}

@@ -150,8 +150,7 @@ public class GridOrientationUtils {
 	public static byte[] GetEdges (int width, int height, GridSpaceOrientation[] grid, List<GridPoint> startIndices) {
 		byte[] edges = new byte[grid.Length];
 		for (int i = 0; i < startIndices.Count; ++i) {
-			GridPoint temp = startIndices[i];
-			SetPointOccupied (temp.x, startIndices[i].y, edges, grid, width, true);
+			SetPointOccupied (startIndices[i].x, startIndices[i].y, edges, grid, width, true);
 		}
 
 		for (int i = 0; i < edges.Length; ++i) {

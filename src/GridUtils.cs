@@ -196,8 +196,6 @@ public class GridUtils
 
     public static Bounds GetGridBounds(int width, int height)
     {
-        Bounds ret = new Bounds(Vector3.zero, new Vector3(width+1, height+1, 1f));
-
-        return ret;
+        return new Bounds(Vector3.zero, new Vector3(width+1, height+1, 1f));
     }
 }

@@ -73,8 +73,7 @@ public class LevelsDirectory : ScriptableObject {
 	 **/
 	
 	public static LevelsDirectory LoadDirectory() {
-		LevelsDirectory directory = Resources.Load(LevelsDirectory.levelDirectoryPath) as LevelsDirectory;
-		return directory;
+		return Resources.Load(LevelsDirectory.levelDirectoryPath) as LevelsDirectory;
 	}
 
 	public LevelInfo[] levels {

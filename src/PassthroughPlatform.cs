@@ -153,14 +153,12 @@ public class PassthroughPlatform : SaveableObject
         // W is 0, not 1, in the translation column; this differs from a TRS matrix.
         matrix.SetColumn(3, new Vector4(position.x, position.y, position.z, 0.0f));
 
-        var combine = new CombineInstance()
+        return new CombineInstance()
         {
             mesh = m,
             subMeshIndex = 0,
             transform = matrix
         };
-
-        return combine;
     }
     
     protected void ResizeCollider()
