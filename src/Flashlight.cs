@@ -114,7 +114,7 @@ public class Flashlight : MonoBehaviour
 		const byte code_right_bottom = 31;
 		const byte code_bottom_left = 32;
 		
-		int shadowLocationCode = 30;
+		int shadowLocationCode = code_bottom_right;
 		
 		// Tens digit gives the light's column against the box in local X, ones digit its row in
 		// local Y; case labels map the code to two box corners.

@@ -197,7 +197,7 @@ public class Grid
         byte[] checkedPoints = GridOrientationUtils.GetConnectedPoints(index, _width, _height, _gridSpaces, val);
         for (int i = 0; i < checkedPoints.Length; i++)
         {
-            if ((checkedPoints[i] & 1) != 1)
+            if ((checkedPoints[i] & GridOrientationUtils.selectedBit) != GridOrientationUtils.selectedBit)
                 continue;
             _gridSpaces[i] = val ? GridSpaceOrientation.All : GridSpaceOrientation.None;
             SetGridOrientation(i, false);

@@ -45,7 +45,7 @@ public class GridGizmoUtils
         // Zero marks an empty space. Any other value gets a cube of size s at that cell.
         for (int i = 0; i < g.gridSpaces.Length; i++)
         {
-            if (g.gridSpaces[i] == 0)
+            if (g.gridSpaces[i] == GridSpaceOrientation.None)
                 continue;
 
             Gizmos.DrawCube(GridUtils.PositionAtIndex(g.width, g.height, i, s), Vector3.one * s);

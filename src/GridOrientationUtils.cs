@@ -154,29 +154,29 @@ public class GridOrientationUtils {
 		}
 
 		for (int i = 0; i < edges.Length; ++i) {
-			if ((edges[i] & 1) == 1)
+			if ((edges[i] & selectedBit) == selectedBit)
 				continue;
 			
 			GridPoint gp = GridUtils.IndexToPoint (width, height, i);
 			// check the four adjacent squares
 			int temp = GridUtils.PointToIndex(width, height, new GridPoint(gp.x, gp.y + 1));
-			if (temp >= 0 && (edges[temp] & 1) == 1 && !CheckAngled (grid[temp])) {
-				edges[i] |= 4;
+			if (temp >= 0 && (edges[temp] & selectedBit) == selectedBit && !CheckAngled (grid[temp])) {
+				edges[i] |= edgeBit;
 				continue;
 			}
 			temp = GridUtils.PointToIndex(width, height, new GridPoint(gp.x, gp.y - 1));
-			if (temp >= 0 && (edges[temp] & 1) == 1 && !CheckAngled (grid[temp])) {
-				edges[i] |= 4;
+			if (temp >= 0 && (edges[temp] & selectedBit) == selectedBit && !CheckAngled (grid[temp])) {
+				edges[i] |= edgeBit;
 				continue;
 			}
 			temp = GridUtils.PointToIndex(width, height, new GridPoint(gp.x - 1, gp.y));
-			if (temp >= 0 && (edges[temp] & 1) == 1 && !CheckAngled (grid[temp])) {
-				edges[i] |= 4;
+			if (temp >= 0 && (edges[temp] & selectedBit) == selectedBit && !CheckAngled (grid[temp])) {
+				edges[i] |= edgeBit;
 				continue;
 			}
 			temp = GridUtils.PointToIndex(width, height, new GridPoint(gp.x + 1, gp.y));
-			if (temp >= 0 && (edges[temp] & 1) == 1 && !CheckAngled (grid[temp])) {
-				edges[i] |= 4;
+			if (temp >= 0 && (edges[temp] & selectedBit) == selectedBit && !CheckAngled (grid[temp])) {
+				edges[i] |= edgeBit;
 			}
 		}
 		
@@ -193,19 +193,19 @@ public class GridOrientationUtils {
 		for (int x = 0; x < width; ++x) {
 			for (int y = 0; y < height; ++y) {
 				int temp = GridUtils.PointToIndex(width, height, new GridPoint(x, y));
-				edges[temp] |= 2;
+				edges[temp] |= checkedBit;
 				if (!CheckFilled (grid[temp])) {
-					edges[temp] |= 1;
+					edges[temp] |= selectedBit;
 					continue;
 				}
 				int t2 = GridUtils.PointToIndex(width, height, new GridPoint(x, y + 1));
-				if (t2 >= 0 && grid[t2] == 0) { edges[temp] |= 4; continue; }
+				if (t2 >= 0 && grid[t2] == GridSpaceOrientation.None) { edges[temp] |= edgeBit; continue; }
 				t2 = GridUtils.PointToIndex(width, height, new GridPoint(x, y - 1));
-				if (t2 >= 0 && grid[t2] == 0) { edges[temp] |= 4; continue; }
+				if (t2 >= 0 && grid[t2] == GridSpaceOrientation.None) { edges[temp] |= edgeBit; continue; }
 				t2 = GridUtils.PointToIndex(width, height, new GridPoint(x-1, y));
-				if (t2 >= 0 && grid[t2] == 0) { edges[temp] |= 4; continue; }
+				if (t2 >= 0 && grid[t2] == GridSpaceOrientation.None) { edges[temp] |= edgeBit; continue; }
 				t2 = GridUtils.PointToIndex(width, height, new GridPoint(x+1, y));
-				if (t2 >= 0 && grid[t2] == 0) { edges[temp] |= 4;	}
+				if (t2 >= 0 && grid[t2] == GridSpaceOrientation.None) { edges[temp] |= edgeBit;	}
 			}
 		}
 		
@@ -237,7 +237,7 @@ public class GridOrientationUtils {
 			}
 			
 			if (startLocation == -1) {
-				if ((gridEdges[i] & 4) == 4) {
+				if ((gridEdges[i] & edgeBit) == edgeBit) {
 					startLocation = i;
 					endLocation = i;
 				}
@@ -245,12 +245,12 @@ public class GridOrientationUtils {
 			else {
 				// A bit-1 cell ends the run at the cell just before it, not at the last bit-4
 				// cell.
-				if ((gridEdges[i] & 1) == 1) {
+				if ((gridEdges[i] & selectedBit) == selectedBit) {
 					colliders.Add(SampleBlockColliderData(startLocation, i-1, width, height, depth, scale));
 					startLocation = -1;
 					endLocation = -1;
 				}
-				if ((gridEdges[i] & 4) == 4)
+				if ((gridEdges[i] & edgeBit) == edgeBit)
 					endLocation = i;
 			}
 		}
@@ -307,7 +307,7 @@ public class GridOrientationUtils {
 			AngledColliderData temp;
 			// Only cells carrying bit 2 are sampled, which the three-argument GetEdges sets on
 			// every cell.
-			if (!CheckAngled (grid[i]) || (gridEdges[i] & 2) != 2 || !SampleAngledColliderData (width, height, i, angledGrid, grid, depth, scale, out temp)) {
+			if (!CheckAngled (grid[i]) || (gridEdges[i] & checkedBit) != checkedBit || !SampleAngledColliderData (width, height, i, angledGrid, grid, depth, scale, out temp)) {
 				continue;
 			}
 			colliders.Add (temp);
@@ -968,13 +968,13 @@ public class GridOrientationUtils {
 		// Bit 2 marks a visited cell and is set before the match test. Each cell is therefore
 		// visited once, which stops the recursion from looping, and non-matching cells are not
 		// retried.
-		if ((open[temp] & 2) == 2)
+		if ((open[temp] & checkedBit) == checkedBit)
 			return;
 		// set checked
-		open[temp] |= 2;
+		open[temp] |= checkedBit;
 
 		if ((CheckAngled (grid[temp]) || grid[temp] == GridSpaceOrientation.None) == val)
-			open[temp] |= 1;
+			open[temp] |= selectedBit;
 		else
 			return;
 		

@@ -8,7 +8,6 @@
 public enum GridSpaceOrientation
 {
 	None,
-	NONE = None,
 
 	Top_Left,
 	Top_Surrounded,

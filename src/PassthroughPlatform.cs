@@ -133,10 +133,10 @@ public class PassthroughPlatform : SaveableObject
         GridPoint     pend = GridUtils.PointAtPosition( g.width, g.height, v + dir, false, g.scale );
 
         // Is there empty space at either end?
-        if ( g[pstart] == GridSpaceOrientation.NONE )
+        if ( g[pstart] == GridSpaceOrientation.None )
             _smoothLeft = true;
 
-        if ( g[pend] == GridSpaceOrientation.NONE )
+        if ( g[pend] == GridSpaceOrientation.None )
             _smoothRight = true;
     }
 
