@@ -45,7 +45,6 @@ public class CharacterMover : MonoBehaviour
 		// start out with the character disabled so that the team can wait for 3..2..1
 		anim.enabled = false;
 
-		// The class named _TEMP_IL2CPPAnimationFix is called as is.
 		_TEMP_IL2CPPAnimationFix.AddAnimation(anim);
 	}
 

@@ -45,7 +45,7 @@ public class InputCamera : MonoBehaviour, IComparable
 		if(depth > other.depth) return -1;
 		if(depth < other.depth) return 1;
 
-		// Equal depths fall back to ordinal-culture string order of names. Identical names compare
+		// Equal depths fall back to current-culture string order of names. Identical names compare
 		// as equal.
 		return name.CompareTo(other.name);
 	}

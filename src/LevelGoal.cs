@@ -153,7 +153,7 @@ public class LevelGoalPuppySettings : LevelGoalSettings
     }
 	
 	/// <summary>
-	/// Chooses at most one wide enough Normal move segment per path and picks spawnCount of them
+	/// Chooses at most one wide enough WALK move segment per path and picks spawnCount of them
 	/// uniformly at random.
 	/// </summary>
 	public override LevelGoalItem[] SpawnItems(LevelManager m, LevelGoal g)
@@ -168,7 +168,7 @@ public class LevelGoalPuppySettings : LevelGoalSettings
 			{
 				if (m.pathPoints[i].movePoints[j].type != PlayerPointType.WALK) continue;
 				Vector3 start = m.pathPoints[i].movePoints[j].position;
-				// Assumes a Normal move point is never the last in its list, since the next point
+				// Assumes a WALK move point is never the last in its list, since the next point
 				// is read.
 				Vector3 end = m.pathPoints[i].movePoints[j + 1].position;
 

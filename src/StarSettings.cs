@@ -37,9 +37,7 @@ public class StarSettings : ScriptableObject {
 	}
 	
 	public int TwoStarPoints(int points) {
-		// Rounds to the nearest integer; for example 150 points at ratio 0.75 gives 113 (112.5
-		// rounds to the even neighbor 112? No: Mathf.RoundToInt(112.5) gives 112, since halves
-		// round to even).
+		// Rounds to the nearest integer, halves to even: 150 points at ratio 0.75 (112.5) give 112.
 		return Mathf.RoundToInt(points * this.twoStarRatio);
 	}
 	
