@@ -66,9 +66,9 @@ public class SerializedGoKitSettings
     }
 
 
-    public GoKitLite.TweenReference RotationTo (Transform t, Vector3 pos, System.Action callback = null, float additionalDelay = 0, bool ignoreTimescale = false, bool isRelative = false)
+    public GoKitLite.TweenReference RotationTo (Transform t, Vector3 target, System.Action callback = null, float additionalDelay = 0, bool ignoreTimescale = false, bool isRelative = false)
     {
-        var tween = GoKitLite.instance.rotationTo(t, duration, pos, delay + additionalDelay, easing.function, isRelative, ignoreTimescale);
+        var tween = GoKitLite.instance.rotationTo(t, duration, target, delay + additionalDelay, easing.function, isRelative, ignoreTimescale);
         if (loopType != GoKitLite.LoopType.None)
             tween.setLoopType(loopType, loopCount);
 
@@ -79,9 +79,9 @@ public class SerializedGoKitSettings
     }
 
 
-    public GoKitLite.TweenReference LocalRotationTo (Transform t, Vector3 pos, System.Action callback = null, float additionalDelay = 0, bool ignoreTimescale = false, bool isRelative = false)
+    public GoKitLite.TweenReference LocalRotationTo (Transform t, Vector3 target, System.Action callback = null, float additionalDelay = 0, bool ignoreTimescale = false, bool isRelative = false)
     {
-        var tween = GoKitLite.instance.localRotationTo(t, duration, pos, delay + additionalDelay, easing.function, isRelative, ignoreTimescale);
+        var tween = GoKitLite.instance.localRotationTo(t, duration, target, delay + additionalDelay, easing.function, isRelative, ignoreTimescale);
         if (loopType != GoKitLite.LoopType.None)
             tween.setLoopType(loopType, loopCount);
 
@@ -92,9 +92,9 @@ public class SerializedGoKitSettings
     }
 
 
-    public GoKitLite.TweenReference ScaleTo (Transform t, Vector3 pos, System.Action callback = null, float additionalDelay = 0, bool ignoreTimescale = false, bool isRelative = false)
+    public GoKitLite.TweenReference ScaleTo (Transform t, Vector3 target, System.Action callback = null, float additionalDelay = 0, bool ignoreTimescale = false, bool isRelative = false)
     {
-        var tween = GoKitLite.instance.scaleTo(t, duration, pos, delay + additionalDelay, easing.function, isRelative, ignoreTimescale);
+        var tween = GoKitLite.instance.scaleTo(t, duration, target, delay + additionalDelay, easing.function, isRelative, ignoreTimescale);
         if (loopType != GoKitLite.LoopType.None)
             tween.setLoopType(loopType, loopCount);
 
@@ -146,9 +146,9 @@ public class SerializedGoKitSettings
     }
 
 
-    public GoKitLite.PhysicsTweenReference PhysicsRotationTo (Rigidbody r, Vector3 pos, System.Action callback = null, float additionalDelay = 0)
+    public GoKitLite.PhysicsTweenReference PhysicsRotationTo (Rigidbody r, Vector3 target, System.Action callback = null, float additionalDelay = 0)
     {
-        var tween = GoKitLite.instance.physicsRotationTo(r, duration, pos, delay + additionalDelay, easing.function, true);
+        var tween = GoKitLite.instance.physicsRotationTo(r, duration, target, delay + additionalDelay, easing.function, true);
         if (loopType != GoKitLite.LoopType.None)
             tween.setLoopType(loopType, loopCount);
 
